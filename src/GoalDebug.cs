@@ -1,0 +1,63 @@
+using UnityEngine;
+
+public class GoalDebug : MonoBehaviour 
+{
+	private MenuDebug _menu		= null;
+	private Goalkeeper _gk		= null;
+	private Ground _ground		= null;
+	
+	void Start() 
+	{		
+		GameObject goal	= GameObject.Find("Goalkeeper");
+		GameObject stadium = GameObject.Find("Stadium");
+		_menu	= Camera.main.GetComponent<MenuDebug>();
+		_gk		= goal.GetComponent<Goalkeeper>();
+		_ground	= stadium.GetComponent<Ground>();
+	}
+	
+	void OnGUI()
+	{
+		if(_menu && _menu._active)
+		{
+			int xpos = 250;
+			// Starts where BallDebug stopped, so that panel must draw first.
+			int ypos = _menu._ball_y_pos;
+			Rect debug = new Rect(xpos, ypos, 520, 36);
+			
+			GUI.skin.font = _menu._font;
+
+			_gk._amimation_show_collisions = GUI.Toggle(debug,_gk._amimation_show_collisions,"Show collisions");
+
+			ypos -= 36;
+			debug = new Rect(xpos, ypos, 520, 36);    	
+			_ground._always_win = GUI.Toggle(debug,_ground._always_win,"Always win");
+
+			// Skips three rows, leaving a gap in the panel.
+			ypos -= 36*3;
+			debug = new Rect(xpos, ypos, 520, 36);    	
+			_ground._show_goal_zones = GUI.Toggle(debug,_ground._show_goal_zones, "Show targets");
+			
+			debug.x += 190;
+			debug.x += 190;
+
+			ypos -= 36;
+			debug = new Rect(xpos, ypos, 520, 36);
+			
+			bool lines = GUI.Toggle(debug,_gk._show_swipe_lines,"Show input debug lines");
+			
+			debug.x += 300;
+			debug.y += 5;
+			debug.width -= 300;
+			// The next free y is handed to CameraDebug through the menu.
+			_menu._goalie_y_pos = ypos - 36;
+
+			// ShowDebugInput is called only on a real change, not on every GUI pass.
+			if(lines != _gk._show_swipe_lines)
+			{
+				_gk.ShowDebugInput(lines);
+				_gk._show_swipe_lines = lines;
+			}	
+			
+		}
+	}
+}
