@@ -220,6 +220,8 @@ public class TellarenGameCenterManager : MonoBehaviour
         {
             return;
         }
+
+        Social.ShowLeaderboardUI();
 	}
 
     public void ShowAchievements()
