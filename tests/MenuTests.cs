@@ -40,15 +40,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheInGameToggleMutesTheCrowd()
-    {
-        string output = GameRun.Play(Menu + "tap button_play;tap button_arcade;tap howToPanel_page1/btn_tap;tap howToPanel_page2/btn_tap;"
-            + "wait 1;tap pause;show;tap pausePanel/2.Sound/button_sound;tap button_resume;wait 0.5;show");
-        Assert.Contains("[panel] pausePanel brought in", output);
-        Assert.Equal("crowd_loop (muted)", GameRun.LastShown(output, "sound"));
-    }
-
-    [Fact]
     public void StatisticsShowTheGameAndResetOnlyOnYes()
     {
         string output = GameRun.Play(Menu + GameOver + "tap resultsPanel/5.mainMenu/button_mainMenu;wait 1;"

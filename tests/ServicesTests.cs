@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 /// <summary>Jobs 8 to 11: Game Center, Facebook, more games and rate game, ads, from the start.</summary>
@@ -34,14 +35,21 @@ public class ServicesTests
     }
 
     [Fact]
-    public void FacebookLikeInviteAndShare()
+    public void LikeOpensThePageAndInviteLogsInAndSendsTheTranslatedMessage()
     {
-        string output = GameRun.Play(Menu + "tap btn_facebook_like;tap btn_facebook_invite;" + GameOver + "tap btn_facebook_score", "--language", "German");
+        string output = GameRun.Play("wait 3;tap btn_facebook_like;tap btn_facebook_invite", "--language", "French");
         Assert.Contains("[url] http://www.facebook.com/examplestudio", output);
+        int login = output.IndexOf("[facebook] logged in", StringComparison.Ordinal);
+        Assert.True(login > 0);
+        Assert.True(output.IndexOf("[facebook] app request: \"Viens jouer à Goalkeeper avec moi !\"", StringComparison.Ordinal) > login);
+    }
+
+    [Fact]
+    public void ShareFromTheResultsPostsTheScoreWithTheCaption()
+    {
+        string output = GameRun.PlayWith(GameTests.SeenPrefs(), "wait 3;tap button_play;tap button_arcade;wait 43;tap btn_facebook_score");
         Assert.Contains("[facebook] logged in", output);
-        Assert.Contains("[facebook] app request", output);
-        Assert.Contains("[facebook] feed share", output);
-        Assert.Contains("0", output.Substring(output.LastIndexOf("[facebook] feed share")));
+        Assert.Contains("[facebook] feed share: \"Goalkeeper\" - \"Can you save more shots than me?\" - \"My score in Goalkeeper: 0\"", output);
     }
 
     [Fact]
