@@ -20,8 +20,6 @@ public class Ball : MonoBehaviour
     // Each multiplier level above the first makes the kicks 1.5% faster, up to level 10.
     private const float LEVEL_SPEED_UP = 0.015f;
     private const int MAX_SPEED_LEVEL = 10;
-    // The keeper's Wood and the ball's My Bouncy, averaged as the physics does
-    private const float PARRY_BOUNCE = 0.3f;
 
     public bool _show_trajectory;
     public int _dificulty;
@@ -230,7 +228,7 @@ public class Ball : MonoBehaviour
         if (Utils.GetParent(other).name == "Goalkeeper")
         {
             _touched = true;
-            Block();
+            _audio_hit.Play();
         }
         else if (other.GetComponent<Defender>())
         {
@@ -238,25 +236,8 @@ public class Ball : MonoBehaviour
             {
                 _minion_contact = other;
             }
-            Block();
+            _audio_hit.Play();
         }
-    }
-
-    /// <summary>
-    /// The keeper's and the defenders' boxes are thin next to the distance a fast ball covers in
-    /// one physics step, so the ball can be well inside one when the contact is found and be pushed
-    /// out through a side. A ball they touch that still heads for the goal is sent back up the
-    /// pitch, as off the front of the box.
-    /// </summary>
-    private void Block()
-    {
-        if (_body.velocity.z < 0.0f)
-        {
-            Vector3 velocity = _body.velocity;
-            velocity.z = -velocity.z * PARRY_BOUNCE;
-            _body.velocity = velocity;
-        }
-        _audio_hit.Play();
     }
 
     private void RemoveTrajectory()

@@ -172,43 +172,51 @@ namespace UnityEngine
                 if (body.useGravity) body.velocity += gravity * dt;
                 if (body.drag > 0) body.velocity *= 1f / (1f + body.drag * dt);
                 body.velocity = Freeze(body.velocity, body.constraints);
-                body.transform.position += body.velocity * dt;
-
-                foreach (SphereCollider sphere in body.GetComponents<SphereCollider>().Where(c => colliders.Contains(c)))
-                    foreach (Collider other in colliders)
-                    {
-                        if (other.gameObject == body.gameObject) continue;
-                        if (!Overlap(sphere, other, out Vector3 normal, out float depth, out Vector3 point)) continue;
-                        var pair = (sphere, other);
-                        touching.Add(pair);
-                        bool entered = !s_contacts.Contains(pair);
-                        if (sphere.isTrigger || other.isTrigger)
-                        {
-                            if (entered) SendBoth("OnTriggerEnter", sphere, other, other, sphere);
-                            continue;
-                        }
-                        Vector3 before = body.velocity;
-                        body.transform.position += Freeze(normal * depth, body.constraints);
-                        float vn = Vector3.Dot(body.velocity, normal);
-                        if (vn < 0)
-                        {
-                            float bounce = Combine(sphere.material.bounciness, other.material.bounciness);
-                            if (-vn < 0.5f) bounce = 0;
-                            Vector3 tangent = body.velocity - normal * vn;
-                            float friction = Combine(sphere.material.dynamicFriction, other.material.dynamicFriction) * -vn;
-                            float tm = tangent.magnitude;
-                            tangent = tm <= friction ? Vector3.zero : tangent * ((tm - friction) / tm);
-                            body.velocity = Freeze(tangent - normal * vn * bounce, body.constraints);
-                        }
-                        if (entered)
-                        {
-                            var hitBall = new Collision { collider = other, relativeVelocity = before, contacts = new[] { new ContactPoint { point = point, normal = normal } } };
-                            var hitOther = new Collision { collider = sphere, relativeVelocity = -before, contacts = new[] { new ContactPoint { point = point, normal = -normal } } };
-                            SendBoth("OnCollisionEnter", sphere, other, hitBall, hitOther);
-                        }
-                    }
+                // Sub-steps of at most half the ball's radius, so a fast ball meets a thin box at its face.
+                var spheres = body.GetComponents<SphereCollider>().Where(c => colliders.Contains(c)).ToList();
+                float reach = spheres.Count == 0 ? float.PositiveInfinity : spheres.Min(c => c.WorldRadius) * 0.5f;
+                int steps = Math.Max(1, Math.Min(100, (int)Math.Ceiling((body.velocity * dt).magnitude / reach)));
+                for (int step = 0; step < steps; step++)
+                {
+                    body.transform.position += body.velocity * (dt / steps);
+                    foreach (SphereCollider sphere in spheres)
+                        foreach (Collider other in colliders)
+                            if (other.gameObject != body.gameObject) Contact(body, sphere, other, touching);
+                }
             }
             s_contacts = touching;
+        }
+
+        static void Contact(Rigidbody body, SphereCollider sphere, Collider other, HashSet<(Collider, Collider)> touching)
+        {
+            if (!Overlap(sphere, other, out Vector3 normal, out float depth, out Vector3 point)) return;
+            var pair = (sphere, other);
+            bool entered = !s_contacts.Contains(pair) && !touching.Contains(pair);
+            touching.Add(pair);
+            if (sphere.isTrigger || other.isTrigger)
+            {
+                if (entered) SendBoth("OnTriggerEnter", sphere, other, other, sphere);
+                return;
+            }
+            Vector3 before = body.velocity;
+            body.transform.position += Freeze(normal * depth, body.constraints);
+            float vn = Vector3.Dot(body.velocity, normal);
+            if (vn < 0)
+            {
+                float bounce = Combine(sphere.material.bounciness, other.material.bounciness);
+                if (-vn < 0.5f) bounce = 0;
+                Vector3 tangent = body.velocity - normal * vn;
+                float friction = Combine(sphere.material.dynamicFriction, other.material.dynamicFriction) * -vn;
+                float tm = tangent.magnitude;
+                tangent = tm <= friction ? Vector3.zero : tangent * ((tm - friction) / tm);
+                body.velocity = Freeze(tangent - normal * vn * bounce, body.constraints);
+            }
+            if (entered)
+            {
+                var hitBall = new Collision { collider = other, relativeVelocity = before, contacts = new[] { new ContactPoint { point = point, normal = normal } } };
+                var hitOther = new Collision { collider = sphere, relativeVelocity = -before, contacts = new[] { new ContactPoint { point = point, normal = -normal } } };
+                SendBoth("OnCollisionEnter", sphere, other, hitBall, hitOther);
+            }
         }
 
         static void SendBoth(string message, Collider a, Collider b, object toA, object toB)
