@@ -11,6 +11,19 @@ public class GameTests
         return prefs;
     }
 
+    /// <summary>Seen how-to pages, and goal-zone tables that always draw the given zone.</summary>
+    static string ZonePrefs(int zone)
+    {
+        string prefs = SeenPrefs();
+        for (int level = 0; level < 10; level++)
+            for (int column = 0; column < 6; column++)
+                System.IO.File.AppendAllText(prefs, "int\tGOAL_ZONE_" + level + column + "\t" + (column == zone ? 100 : 0) + "\n");
+        return prefs;
+    }
+
+    // The first kick leaves about 2.75 s after the game starts.
+    const string Kick = "wait 3;tap button_play;tap button_arcade;wait 2.8;";
+    const string AlwaysWin = "debug on;wait 0.1;click 300 330;";
     const string StartGame = "wait 3;tap button_play;tap button_arcade;wait 3;";
     // No swipe: three goals end the game, then the results panel comes in.
     const string LoseGame = StartGame + "wait 40;";
@@ -54,5 +67,74 @@ public class GameTests
     {
         Assert.Contains("[url] http://m.goal.com/s/fr", GameRun.PlayWith(SeenPrefs(), LoseGame + "tap button_goalMobile", "--language", "French"));
         Assert.Contains("[url] http://m.goal.com/s/en-gb/", GameRun.PlayWith(SeenPrefs(), LoseGame + "tap button_goalMobile", "--language", "Klingon"));
+    }
+
+    [Fact]
+    public void TheFirstPlayShowsTheHowToPagesThenTheGameStartsWithReadyAndTheTargetZone()
+    {
+        string prefs = GameRun.NewPrefs();
+        string output = GameRun.PlayWith(prefs, "wait 3;tap button_play;tap button_arcade;show;tap howToPanel_page1/btn_tap;show;"
+            + "tap howToPanel_page2/btn_tap;wait 1;show;wait 1.5;show");
+        string[] screens = output.Split("--- screen");
+        Assert.Contains("panels: howToPanel_page1", screens[1]);
+        Assert.Contains("panels: howToPanel_page2", screens[2]);
+        Assert.Contains("ready", screens[3]);
+        Assert.Contains("goal zone: GoalZone", screens[4]);
+        Assert.DoesNotContain("ready", screens[4]);
+        string again = GameRun.PlayWith(prefs, "wait 3;tap button_play;tap button_arcade;wait 1;show");
+        Assert.DoesNotContain("howToPanel", again);
+        Assert.Contains("ready", GameRun.LastShown(again, "in game"));
+    }
+
+    [Fact]
+    public void TheRightDiveSavesAndTheWrongOneConcedes()
+    {
+        string saved = GameRun.PlayWith(ZonePrefs(2), Kick + "swipe 480 100 180 250;wait 2;show");
+        Assert.Contains("scoreValue=\"1\"", GameRun.LastShown(saved, "labels"));
+        Assert.Contains("lifelost1", GameRun.LastShown(saved, "in game"));
+        string conceded = GameRun.PlayWith(ZonePrefs(2), Kick + "swipe 480 100 780 400;wait 2;show");
+        Assert.Contains("scoreValue=\"0\"", GameRun.LastShown(conceded, "labels"));
+        Assert.DoesNotContain("lifelost1", GameRun.LastShown(conceded, "in game"));
+    }
+
+    [Fact]
+    public void SavesInARowRaiseTheMultiplierAndWinBackALifeAndArmAPowerup()
+    {
+        string output = GameRun.PlayWith(SeenPrefs(), StartGame + "wait 3;" + AlwaysWin + "wait 24;show;"
+            + "tap 1.powerup/powerup_btn_anim;wait 5;show");
+        string[] screens = output.Split("--- screen");
+        Assert.Contains("scoreValue=\"9\"", screens[1]);
+        Assert.Contains("multiplier_indicator=\"x2\"", screens[1]);
+        Assert.Contains("lifelost1, lifelost2, lifelost3", screens[1]);
+        Assert.Contains("powerup_btn_anim", screens[1]);
+        Assert.Contains("Sending achievement to Game Center: " + (int)GameConst.Achievement.X2_MULTIPLIER, output);
+        Assert.Contains("Sending achievement to Game Center: " + (int)GameConst.Achievement.FIRST_POWER, screens[1] + screens[2]);
+        Assert.Contains("goal zone: GoalTarget", screens[2]);
+    }
+
+    [Fact]
+    public void TheAppGoingToTheBackgroundPausesAndTheResetButtonRestarts()
+    {
+        string output = GameRun.PlayWith(SeenPrefs(), Kick + "wait 3;pause;show;resume;tap button_resume;tap reset;wait 0.5;show");
+        string[] screens = output.Split("--- screen");
+        Assert.Contains("panels: pausePanel", screens[1]);
+        Assert.Contains("ready", GameRun.LastShown(output, "in game"));
+        Assert.Contains("lifelost1", GameRun.LastShown(output, "in game"));
+    }
+
+    [Fact]
+    public void TheDebugWindowShowsTargetsSwitchesCameraResetsAndSavesItsSettings()
+    {
+        string prefs = SeenPrefs();
+        string output = GameRun.PlayWith(prefs, StartGame + "debug on;wait 0.1;click 300 222;click 300 438;click 300 114;wait 0.1;show;"
+            + "click 300 290;wait 0.5;show;send \"Main Camera\" SaveSettings");
+        string[] screens = output.Split("--- screen");
+        Assert.Contains("goal zone: GoalZone0, GoalZone1, GoalZone2, GoalZone3, GoalZone4, GoalZone5", screens[1]);
+        Assert.Contains("toggle [x] \"Camera behind\"", screens[1]);
+        Assert.Contains("ready", screens[2]);
+        string saved = System.IO.File.ReadAllText(prefs);
+        Assert.Contains("int\tShow trajectory\t1", saved);
+        Assert.Contains("string\tCamera name1\tCamera Behind", saved);
+        Assert.DoesNotContain("Exception", output);
     }
 }
