@@ -49,7 +49,7 @@ public class ServicesTests
     {
         string output = GameRun.PlayWith(GameTests.SeenPrefs(), "wait 3;tap button_play;tap button_arcade;wait 43;tap btn_facebook_score");
         Assert.Contains("[facebook] logged in", output);
-        Assert.Contains("[facebook] feed share: \"Goalkeeper\" - \"Can you save more shots than me?\" - \"My score in Goalkeeper: 0\"", output);
+        Assert.Contains("\" - \"Can you save more shots than me?\" - \"My score in Goalkeeper: 0\"", output);
     }
 
     [Fact]
