@@ -11,8 +11,6 @@ namespace UnityEngine
 {
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
     public partial class AnimationClip : Object
     {
         public float length { get; internal set; }
@@ -28,16 +26,8 @@ namespace UnityEngine
         public int layer;
         public float speed = 1f;
         public float time;
-        public float weight = 1f;
-        public bool enabled { get { return m_playing; } set { m_playing = value; } }
         public WrapMode wrapMode;
         public float length { get { return clip.length; } }
-
-        public float normalizedTime
-        {
-            get { return length > 0 ? time / length : 0; }
-            set { time = value * length; }
-        }
     }
 
     public partial class Animation : Behaviour, IEnumerable
@@ -45,7 +35,6 @@ namespace UnityEngine
         List<AnimationState> m_states = new List<AnimationState>();
         Dictionary<Transform, Vector3> m_posed = new Dictionary<Transform, Vector3>();
         public WrapMode wrapMode = WrapMode.Default;
-        public bool playAutomatically = true;
 
         internal void AddClip(string clipName, List<string> args)
         {
@@ -65,24 +54,19 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return m_states.ToList().GetEnumerator(); }
 
-        public int GetClipCount() { return m_states.Count; }
-
         public bool isPlaying { get { return m_states.Any(s => s.m_playing); } }
 
         public bool IsPlaying(string name) { return this[name] != null && this[name].m_playing; }
 
         public bool Play() { return clip != null && Play(m_states[0].name); }
 
-        public bool Play(PlayMode mode) { return Play(); }
-
-        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-
-        public bool Play(string animation, PlayMode mode)
+        /// <summary>Plays the clip and stops the others of its layer.</summary>
+        public bool Play(string animation)
         {
             AnimationState state = this[animation];
             if (state == null) return false;
             foreach (AnimationState s in m_states)
-                if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) s.m_playing = false;
+                if (s != state && s.layer == state.layer) s.m_playing = false;
             state.m_playing = true;
             state.time = 0;
             ApplyPoses();
@@ -90,7 +74,6 @@ namespace UnityEngine
         }
 
         public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
         public void Stop()
         {
@@ -108,9 +91,7 @@ namespace UnityEngine
         }
 
         public void Rewind() { foreach (AnimationState s in m_states) s.time = 0; }
-        public void Rewind(string name) { if (this[name] != null) this[name].time = 0; }
         public void SyncLayer(int layer) { }
-        public void Sample() { }
 
         WrapMode EffectiveWrap(AnimationState s)
         {
@@ -167,7 +148,6 @@ namespace UnityEngine
             var a = (Animation)copy;
             a.m_enabled = m_enabled;
             a.wrapMode = wrapMode;
-            a.playAutomatically = playAutomatically;
             a.m_states = m_states.Select(s => new AnimationState { name = s.name, clip = s.clip, layer = s.layer, speed = s.speed, wrapMode = s.wrapMode }).ToList();
         }
     }

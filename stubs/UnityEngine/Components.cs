@@ -10,11 +10,7 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float orthographicSize = 5f;
-        public bool orthographic;
         public int cullingMask = -1;
-        public float depth;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public static Camera main
         {
@@ -30,8 +26,6 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         static int s_order;
         internal int m_order = s_order++;
 
@@ -40,7 +34,7 @@ namespace UnityEngine
         /// <summary>A screen point (pixels from the bottom-left, z = distance along the view) to the world.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
-            float halfH = orthographic ? orthographicSize : p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfH = p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfW = halfH * aspect;
             float nx = p.x / Screen.width * 2f - 1f, ny = p.y / Screen.height * 2f - 1f;
             Vector3 local = new Vector3(nx * halfW, ny * halfH, p.z);
@@ -54,7 +48,6 @@ namespace UnityEngine
         Material[] m_materials;
 
         public Material material { get { return materials[0]; } set { materials[0] = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
 
         public Material[] materials
         {
@@ -62,18 +55,14 @@ namespace UnityEngine
             set { m_materials = value; }
         }
 
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-
         internal override void CopyTo(Component copy, Func<object, object> remap)
         {
             base.CopyTo(copy, remap);
-            ((Renderer)copy).m_materials = m_materials?.Select(m => new Material(m)).ToArray();
+            ((Renderer)copy).m_materials = m_materials?.Select(m => new Material()).ToArray();
         }
     }
 
     public partial class MeshRenderer : Renderer { }
-
-    public partial class SkinnedMeshRenderer : Renderer { }
 
     /// <summary>The mesh is only its bounds (size); a collider added later is fitted to them.</summary>
     public partial class MeshFilter : Component
@@ -86,7 +75,6 @@ namespace UnityEngine
         Vector3[] m_positions = new Vector3[2];
         public float startWidth = 1f, endWidth = 1f;
         public Color startColor = Color.white, endColor = Color.white;
-        public bool useWorldSpace = true;
 
         public int positionCount
         {
@@ -95,14 +83,9 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_positions[index]; }
     }
 
-    public partial class TrailRenderer : Renderer
-    {
-        public float time = 5f;
-        public void Clear() { }
-    }
+    public partial class TrailRenderer : Renderer { }
 
     public enum LightType { Spot, Directional, Point, Area }
 
@@ -110,13 +93,9 @@ namespace UnityEngine
     {
         public LightType type = LightType.Point;
         public float intensity = 1f;
-        public Color color = Color.white;
     }
 
-    public partial class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-    }
+    public partial class AudioListener : Behaviour { }
 
     /// <summary>Plays nothing: keeps the state the game reads (clip, playing, mute, loop, volume).</summary>
     public partial class AudioSource : Behaviour
@@ -125,7 +104,6 @@ namespace UnityEngine
         public bool mute;
         public bool loop;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool playOnAwake = true;
         bool m_playing;
         float m_startTime;
@@ -142,8 +120,5 @@ namespace UnityEngine
         }
 
         public void Stop() { m_playing = false; }
-        public void Pause() { m_playing = false; }
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
     }
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
         static float s_fixedAccumulator;
 
-        public static int FrameCount { get; private set; }
-
         internal static void Register(GameObject go)
         {
             go.m_registered = true;
@@ -152,7 +150,6 @@ namespace UnityEngine
 
         internal static void RunFrame()
         {
-            FrameCount++;
             float dt = Time.captureFramerate > 0 ? 1f / Time.captureFramerate : FrameTime;
             Time.Advance(dt);
 
@@ -259,11 +256,6 @@ namespace UnityEngine
             s_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Any(i => i.owner == (object)owner && i.method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (var inv in s_invokes.ToList())
@@ -282,7 +274,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
         {
-            var co = new Coroutine { m_owner = owner, m_root = routine, m_method = method };
+            var co = new Coroutine { m_owner = owner, m_method = method };
             co.m_stack.Push(routine);
             if (!owner.isActiveAndEnabled && !owner.gameObject.activeInHierarchy)
             {
@@ -320,7 +312,6 @@ namespace UnityEngine
             foreach (Coroutine co in s_coroutines.ToList())
             {
                 if (co.m_done || co.m_owner.m_destroyed) { s_coroutines.Remove(co); continue; }
-                if (co.m_wait is WaitForEndOfFrame || co.m_wait is WaitForFixedUpdate) co.m_wait = null;
                 if (Waiting(co)) continue;
                 Step(co);
             }

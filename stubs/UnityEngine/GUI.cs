@@ -10,7 +10,6 @@ namespace UnityEngine
     public partial class GUIStyleState
     {
         public Texture2D background;
-        public Color textColor;
     }
 
     public partial class RectOffset
@@ -24,7 +23,6 @@ namespace UnityEngine
         public GUIStyleState active = new GUIStyleState();
         public GUIStyleState hover = new GUIStyleState();
         public RectOffset padding = new RectOffset();
-        public int fontSize;
     }
 
     public partial class GUISkin : Object
@@ -44,7 +42,6 @@ namespace UnityEngine
 
         public static GUISkin skin { get { return s_skin; } set { } }
         public static bool changed { get; set; }
-        public static bool enabled { get; set; } = true;
 
         /// <summary>The host clicks a point; the control under it answers in the next pass.</summary>
         internal static void Click(float x, float y) { s_click = new Vector2(x, y); }

@@ -16,35 +16,13 @@ namespace UnityEngine
         FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
     }
 
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-
     public partial class Rigidbody : Component
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool useGravity = true;
-        public bool isKinematic;
         public float mass = 1f;
-        public float drag;
-        public float angularDrag = 0.05f;
         public RigidbodyConstraints constraints;
-
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
-
-        public void Sleep() { velocity = angularVelocity = Vector3.zero; }
     }
 
     public partial class Collider : Component
@@ -58,10 +36,6 @@ namespace UnityEngine
             get { return m_material ?? (m_material = new PhysicMaterial()); }
             set { m_material = value; }
         }
-
-        public PhysicMaterial sharedMaterial { get { return material; } set { material = value; } }
-
-        public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 
         internal virtual bool Solid { get { return true; } }
     }
@@ -108,34 +82,20 @@ namespace UnityEngine
 
     public partial class MeshCollider : Collider
     {
-        public bool convex;
         internal override bool Solid { get { return false; } }
-    }
-
-    public partial struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
     }
 
     public partial class Collision
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-        public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
     }
 
     public partial struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     public static partial class Physics
@@ -166,11 +126,10 @@ namespace UnityEngine
             List<Collider> colliders = LiveColliders();
             var touching = new HashSet<(Collider, Collider)>();
             var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.m_components.OfType<Rigidbody>()).Where(b => !b.m_destroyed && !b.isKinematic).ToList();
+                .SelectMany(g => g.m_components.OfType<Rigidbody>()).Where(b => !b.m_destroyed).ToList();
             foreach (Rigidbody body in bodies)
             {
                 if (body.useGravity) body.velocity += gravity * dt;
-                if (body.drag > 0) body.velocity *= 1f / (1f + body.drag * dt);
                 body.velocity = Freeze(body.velocity, body.constraints);
                 // Sub-steps of at most half the ball's radius, so a fast ball meets a thin box at its face.
                 var spheres = body.GetComponents<SphereCollider>().Where(c => colliders.Contains(c)).ToList();
@@ -189,7 +148,7 @@ namespace UnityEngine
 
         static void Contact(Rigidbody body, SphereCollider sphere, Collider other, HashSet<(Collider, Collider)> touching)
         {
-            if (!Overlap(sphere, other, out Vector3 normal, out float depth, out Vector3 point)) return;
+            if (!Overlap(sphere, other, out Vector3 normal, out float depth)) return;
             var pair = (sphere, other);
             bool entered = !s_contacts.Contains(pair) && !touching.Contains(pair);
             touching.Add(pair);
@@ -198,7 +157,6 @@ namespace UnityEngine
                 if (entered) SendBoth("OnTriggerEnter", sphere, other, other, sphere);
                 return;
             }
-            Vector3 before = body.velocity;
             body.transform.position += Freeze(normal * depth, body.constraints);
             float vn = Vector3.Dot(body.velocity, normal);
             if (vn < 0)
@@ -211,12 +169,7 @@ namespace UnityEngine
                 tangent = tm <= friction ? Vector3.zero : tangent * ((tm - friction) / tm);
                 body.velocity = Freeze(tangent - normal * vn * bounce, body.constraints);
             }
-            if (entered)
-            {
-                var hitBall = new Collision { collider = other, relativeVelocity = before, contacts = new[] { new ContactPoint { point = point, normal = normal } } };
-                var hitOther = new Collision { collider = sphere, relativeVelocity = -before, contacts = new[] { new ContactPoint { point = point, normal = -normal } } };
-                SendBoth("OnCollisionEnter", sphere, other, hitBall, hitOther);
-            }
+            if (entered) SendBoth("OnCollisionEnter", sphere, other, new Collision { collider = other }, new Collision { collider = sphere });
         }
 
         static void SendBoth(string message, Collider a, Collider b, object toA, object toB)
@@ -226,13 +179,12 @@ namespace UnityEngine
         }
 
         /// <summary>Sphere against a box or sphere: the normal points from the other shape to the sphere.</summary>
-        static bool Overlap(SphereCollider s, Collider other, out Vector3 normal, out float depth, out Vector3 point)
+        static bool Overlap(SphereCollider s, Collider other, out Vector3 normal, out float depth)
         {
             Vector3 c = s.WorldCenter;
             float r = s.WorldRadius;
             normal = Vector3.up;
             depth = 0;
-            point = c;
             if (other is SphereCollider o)
             {
                 Vector3 d = c - o.WorldCenter;
@@ -240,7 +192,6 @@ namespace UnityEngine
                 if (dist >= sum) return false;
                 normal = dist > 1e-6f ? d / dist : Vector3.up;
                 depth = sum - dist;
-                point = o.WorldCenter + normal * o.WorldRadius;
                 return true;
             }
             if (other is BoxCollider box)
@@ -250,7 +201,6 @@ namespace UnityEngine
                 Vector3 d = c - closest;
                 float dist = d.magnitude;
                 if (dist >= r) return false;
-                point = closest;
                 if (dist > 1e-6f)
                 {
                     normal = d / dist;
@@ -268,16 +218,6 @@ namespace UnityEngine
             return false;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, maxDistance);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(origin, direction, out hitInfo, float.PositiveInfinity);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
@@ -290,7 +230,7 @@ namespace UnityEngine
                 if (!RayHit(c, origin, dir, out float t, out Vector3 n) || t > best) continue;
                 best = t;
                 found = true;
-                hitInfo = new RaycastHit { collider = c, distance = t, point = origin + dir * t, normal = n };
+                hitInfo = new RaycastHit { collider = c, distance = t, normal = n };
             }
             return found;
         }

@@ -51,7 +51,6 @@ namespace UnityEngine
                         string[] kv = pair.Split('=');
                         float v = float.Parse(kv[1], CultureInfo.InvariantCulture);
                         if (kv[0] == "dynamicFriction") mat.dynamicFriction = v;
-                        else if (kv[0] == "staticFriction") mat.staticFriction = v;
                         else if (kv[0] == "bounciness") mat.bounciness = v;
                     }
                     return mat;
@@ -86,26 +85,14 @@ namespace UnityEngine
 
     public partial class Material : Object
     {
-        readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
-        public Color color = Color.white;
-        public Texture mainTexture;
 
-        public Material() { }
-        public Material(Material source) { if (source != null) { color = source.color; mainTexture = source.mainTexture; } }
-
-        public void SetTextureOffset(string propertyName, Vector2 offset) { m_offsets[propertyName] = offset; }
-        public Vector2 GetTextureOffset(string propertyName) { return m_offsets.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.zero; }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+        /// <summary>Nothing is drawn, so a texture offset is not kept.</summary>
+        public void SetTextureOffset(string propertyName, Vector2 offset) { }
     }
-
-    public enum PhysicMaterialCombine { Average, Minimum, Multiply, Maximum }
 
     public partial class PhysicMaterial : Object
     {
         public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
         public float bounciness;
-        public PhysicMaterialCombine bounceCombine = PhysicMaterialCombine.Average;
-        public PhysicMaterialCombine frictionCombine = PhysicMaterialCombine.Average;
     }
 }

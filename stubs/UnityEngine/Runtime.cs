@@ -13,18 +13,13 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float fixedDeltaTime { get; set; } = Engine.FixedStep;
-        public static float fixedTime { get { return time; } }
-        public static int frameCount { get { return Engine.FrameCount; } }
         public static int captureFramerate { get; set; }
         public static float timeScale { get { return s_timeScale; } set { s_timeScale = Mathf.Max(0f, value); } }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * s_timeScale;
             time += deltaTime;
@@ -60,16 +55,12 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return s_touches.Count; } }
-        public static Touch[] touches { get { return s_touches.ToArray(); } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
 
         internal static void SetTouch(Touch t)
         {
@@ -101,7 +92,6 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 960;
         public static int height { get; internal set; } = 640;
-        public static float dpi { get { return 326f; } }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -121,15 +111,8 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
-        public static string version { get { return "1.0"; } }
 
         public static void OpenURL(string url) { Debug.Write("[url] " + url); }
-        public static void Quit() { }
     }
 
     public static partial class PlayerPrefs
@@ -179,22 +162,14 @@ namespace UnityEngine
 
     public static partial class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         internal static void Write(string text) { Console.Out.WriteLine(text); }
 
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: " + message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: " + message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Engine.LogException(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void Break() { }
     }
 
@@ -209,8 +184,6 @@ namespace UnityEngine
 
         /// <summary>Float range: both ends included.</summary>
         public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
-
-        public static float value { get { return (float)s_random.NextDouble(); } }
     }
 
     public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }

@@ -24,7 +24,6 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         string userID { get; }
     }
@@ -33,7 +32,6 @@ namespace UnityEngine.SocialPlatforms
     {
         string id { get; }
         double percentCompleted { get; }
-        bool completed { get; }
     }
 
     internal class LocalUser : ILocalUser
@@ -56,7 +54,6 @@ namespace UnityEngine.SocialPlatforms
 
     internal class Score : IScore
     {
-        public string leaderboardID { get; set; }
         public long value { get; set; }
         public string userID { get; set; }
     }
@@ -65,7 +62,6 @@ namespace UnityEngine.SocialPlatforms
     {
         public string id { get; set; }
         public double percentCompleted { get; set; }
-        public bool completed { get { return percentCompleted >= 100.0; } }
     }
 }
 
@@ -107,7 +103,7 @@ namespace UnityEngine
         public static void LoadScores(string board, Action<IScore[]> callback)
         {
             IScore[] scores = s_user.authenticated && s_scores.TryGetValue(board, out long v)
-                ? new IScore[] { new Score { leaderboardID = board, value = v, userID = s_user.id } } : new IScore[0];
+                ? new IScore[] { new Score { value = v, userID = s_user.id } } : new IScore[0];
             Answer(callback, scores);
         }
 
