@@ -88,7 +88,6 @@ namespace UnityEngine
     public partial class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public partial struct RaycastHit
