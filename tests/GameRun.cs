@@ -11,6 +11,19 @@ static class GameRun
         return Path.Combine(Path.GetTempPath(), "gk-test-" + Guid.NewGuid().ToString("N") + ".prefs");
     }
 
+    /// <summary>The main menu is up and the cross-promo shown at launch has gone.</summary>
+    public const string Menu = "wait 4;";
+    /// <summary>A first game, how-to pages included, with no swipe: three goals end it.</summary>
+    public const string GameOver = "tap button_play;tap button_arcade;tap howToPanel_page1/btn_tap;tap howToPanel_page2/btn_tap;wait 30;";
+
+    /// <summary>A player who has seen the how-to pages, so the arcade button starts the game at once.</summary>
+    public static string SeenPrefs()
+    {
+        string prefs = NewPrefs();
+        File.WriteAllText(prefs, "int\tG:1000001seen_howtoplay\t1\n");
+        return prefs;
+    }
+
     public static string Play(string commands, params string[] options)
     {
         return PlayWith(NewPrefs(), commands, options);

@@ -3,18 +3,10 @@ using Xunit;
 /// <summary>Jobs 2 to 5 and 13: the arcade game from the start, played through the host.</summary>
 public class GameTests
 {
-    // A player who has seen the how-to pages, so the arcade button starts the game at once.
-    internal static string SeenPrefs()
-    {
-        string prefs = GameRun.NewPrefs();
-        System.IO.File.WriteAllText(prefs, "int\tG:1000001seen_howtoplay\t1\n");
-        return prefs;
-    }
-
     /// <summary>Seen how-to pages, and goal-zone tables that always draw the given zone.</summary>
     static string ZonePrefs(int zone)
     {
-        string prefs = SeenPrefs();
+        string prefs = GameRun.SeenPrefs();
         for (int level = 0; level < 10; level++)
             for (int column = 0; column < 6; column++)
                 System.IO.File.AppendAllText(prefs, "int\tGOAL_ZONE_" + level + column + "\t" + (column == zone ? 100 : 0) + "\n");
@@ -31,7 +23,7 @@ public class GameTests
     [Fact]
     public void PauseAndResumeBringInAndDismissThePausePanel()
     {
-        string output = GameRun.PlayWith(SeenPrefs(), StartGame + "tap pause;show;tap button_resume;show");
+        string output = GameRun.PlayWith(GameRun.SeenPrefs(), StartGame + "tap pause;show;tap button_resume;show");
         Assert.Contains("[panel] pausePanel brought in", output);
         Assert.Contains("panels: pausePanel", output);
         Assert.Contains("[panel] pausePanel dismissed", output);
@@ -41,7 +33,7 @@ public class GameTests
     [Fact]
     public void TheInGameSoundToggleMutesTheGameAndIsKept()
     {
-        string prefs = SeenPrefs();
+        string prefs = GameRun.SeenPrefs();
         string output = GameRun.PlayWith(prefs, StartGame + "tap pause;tap 2.Sound/button_sound;tap button_resume;wait 0.5;show");
         Assert.Equal("crowd_loop (muted)", GameRun.LastShown(output, "sound"));
         Assert.Equal("GCK_theme_music (muted)", GameRun.LastShown(GameRun.PlayWith(prefs, "wait 3;show"), "sound"));
@@ -50,7 +42,7 @@ public class GameTests
     [Fact]
     public void TheResultsPanelComesInAtGameOverAndGoesOnPlayAgainOrMainMenu()
     {
-        string prefs = SeenPrefs();
+        string prefs = GameRun.SeenPrefs();
         string output = GameRun.PlayWith(prefs, LoseGame + "show;tap button_playAgain;show");
         Assert.Contains("panels: resultsPanel", output);
         Assert.Contains("results_saves=\"0/3\"", output);
@@ -65,8 +57,8 @@ public class GameTests
     [Fact]
     public void TheGoalComButtonOpensThePageOfTheDeviceLanguage()
     {
-        Assert.Contains("[url] http://m.goal.com/s/fr", GameRun.PlayWith(SeenPrefs(), LoseGame + "tap button_goalMobile", "--language", "French"));
-        Assert.Contains("[url] http://m.goal.com/s/en-gb/", GameRun.PlayWith(SeenPrefs(), LoseGame + "tap button_goalMobile", "--language", "Klingon"));
+        Assert.Contains("[url] http://m.goal.com/s/fr", GameRun.PlayWith(GameRun.SeenPrefs(), LoseGame + "tap button_goalMobile", "--language", "French"));
+        Assert.Contains("[url] http://m.goal.com/s/en-gb/", GameRun.PlayWith(GameRun.SeenPrefs(), LoseGame + "tap button_goalMobile", "--language", "Klingon"));
     }
 
     [Fact]
@@ -100,7 +92,7 @@ public class GameTests
     [Fact]
     public void SavesInARowRaiseTheMultiplierAndWinBackALifeAndArmAPowerup()
     {
-        string output = GameRun.PlayWith(SeenPrefs(), StartGame + "wait 3;" + AlwaysWin + "wait 24;show;"
+        string output = GameRun.PlayWith(GameRun.SeenPrefs(), StartGame + "wait 3;" + AlwaysWin + "wait 24;show;"
             + "tap 1.powerup/powerup_btn_anim;wait 5;show");
         string[] screens = output.Split("--- screen");
         Assert.Contains("scoreValue=\"9\"", screens[1]);
@@ -115,7 +107,7 @@ public class GameTests
     [Fact]
     public void TheAppGoingToTheBackgroundPausesAndTheResetButtonRestarts()
     {
-        string output = GameRun.PlayWith(SeenPrefs(), Kick + "wait 3;pause;show;resume;tap button_resume;tap reset;wait 0.5;show");
+        string output = GameRun.PlayWith(GameRun.SeenPrefs(), Kick + "wait 3;pause;show;resume;tap button_resume;tap reset;wait 0.5;show");
         string[] screens = output.Split("--- screen");
         Assert.Contains("panels: pausePanel", screens[1]);
         Assert.Contains("ready", GameRun.LastShown(output, "in game"));
@@ -125,7 +117,7 @@ public class GameTests
     [Fact]
     public void TheDebugWindowShowsTargetsSwitchesCameraResetsAndSavesItsSettings()
     {
-        string prefs = SeenPrefs();
+        string prefs = GameRun.SeenPrefs();
         string output = GameRun.PlayWith(prefs, StartGame + "debug on;wait 0.1;click 300 222;click 300 438;click 300 114;wait 0.1;show;"
             + "click 300 290;wait 0.5;show;send \"Main Camera\" SaveSettings");
         string[] screens = output.Split("--- screen");

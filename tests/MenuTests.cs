@@ -3,9 +3,6 @@ using Xunit;
 /// <summary>Jobs 1, 6, 7 and 12: launch, sound, statistics and the back key, from the start.</summary>
 public class MenuTests
 {
-    const string Menu = "wait 4;";
-    const string GameOver = "tap button_play;tap button_arcade;tap howToPanel_page1/btn_tap;tap howToPanel_page2/btn_tap;wait 30;";
-
     [Fact]
     public void LaunchShowsSplashThenTheTranslatedMainMenu()
     {
@@ -24,7 +21,7 @@ public class MenuTests
     [Fact]
     public void AnUnknownLanguageFallsBackToEnglish()
     {
-        string output = GameRun.Play(Menu + "show", "--language", "Japanese");
+        string output = GameRun.Play(GameRun.Menu + "show", "--language", "Japanese");
         Assert.Contains("text_play=\"Play\"", GameRun.LastShown(output, "labels"));
     }
 
@@ -32,9 +29,9 @@ public class MenuTests
     public void TheSoundToggleMutesTheMusicAndIsKeptForTheNextRun()
     {
         string prefs = GameRun.NewPrefs();
-        string first = GameRun.PlayWith(prefs, Menu + "tap button_options;tap button_sound;show");
+        string first = GameRun.PlayWith(prefs, GameRun.Menu + "tap button_options;tap button_sound;show");
         Assert.Equal("GCK_theme_music (muted)", GameRun.LastShown(first, "sound"));
-        string second = GameRun.PlayWith(prefs, Menu + "show;tap button_options;tap button_sound;show");
+        string second = GameRun.PlayWith(prefs, GameRun.Menu + "show;tap button_options;tap button_sound;show");
         Assert.Contains("Muting the sound at the main menu: YES", second);
         Assert.Equal("GCK_theme_music", GameRun.LastShown(second, "sound"));
     }
@@ -42,7 +39,7 @@ public class MenuTests
     [Fact]
     public void StatisticsShowTheGameAndResetOnlyOnYes()
     {
-        string output = GameRun.Play(Menu + GameOver + "tap resultsPanel/5.mainMenu/button_mainMenu;wait 1;"
+        string output = GameRun.Play(GameRun.Menu + GameRun.GameOver + "tap resultsPanel/5.mainMenu/button_mainMenu;wait 1;"
             + "tap button_statistics;show;tap button_resetStatistics;show;tap button_no;show;"
             + "tap button_resetStatistics;tap button_yes;show");
         string[] screens = output.Split("--- screen");
@@ -57,14 +54,14 @@ public class MenuTests
     [Fact]
     public void HowToPlayFromTheMenuEndsOnThePlayPanel()
     {
-        string output = GameRun.Play(Menu + "tap button_howToPlay;tap howToPanel_page1/btn_tap;tap howToPanel_page2/btn_tap;show");
+        string output = GameRun.Play(GameRun.Menu + "tap button_howToPlay;tap howToPanel_page1/btn_tap;tap howToPanel_page2/btn_tap;show");
         Assert.Equal("playPanel", GameRun.LastShown(output, "panels"));
     }
 
     [Fact]
     public void EscapeRunsTheBackButtonButNotWhileTheCrossPromoShows()
     {
-        string output = GameRun.Play(Menu + "tap button_options;key Escape;show;"
+        string output = GameRun.Play(GameRun.Menu + "tap button_options;key Escape;show;"
             + "tap button_moreGames;wait 1;key Escape;tap button_options;key Escape;show");
         string[] screens = output.Split("--- screen");
         Assert.Contains("panels: mainPanel", screens[1]);

@@ -4,22 +4,19 @@ using Xunit;
 /// <summary>Jobs 8 to 11: Game Center, Facebook, more games and rate game, ads, from the start.</summary>
 public class ServicesTests
 {
-    const string Menu = "wait 4;";
-    const string GameOver = "tap button_play;tap button_arcade;tap howToPanel_page1/btn_tap;tap howToPanel_page2/btn_tap;wait 30;";
-
     [Fact]
     public void GameCenterKeepsScoresAndAchievementsAndResendsThemAfterSignIn()
     {
         string prefs = GameRun.NewPrefs();
-        string first = GameRun.PlayWith(prefs, Menu + GameOver + "tap button_GC_leaderboard;send \"Main Camera\" ShowAchievements");
+        string first = GameRun.PlayWith(prefs, GameRun.Menu + GameRun.GameOver + "tap button_GC_leaderboard;send \"Main Camera\" ShowAchievements");
         Assert.Contains("[game center] leaderboard:", first);
         Assert.Contains("[game center] achievement " + (int)GameConst.Achievement.BAD_DAY + " at 100%", first);
         Assert.Contains("[game center]   " + (int)GameConst.Achievement.BAD_DAY + " 100%", first);
 
-        string second = GameRun.PlayWith(prefs, Menu + "send TellarenGameCenterManager ResetAchievements");
+        string second = GameRun.PlayWith(prefs, GameRun.Menu + "send TellarenGameCenterManager ResetAchievements");
         Assert.Contains("Sending achievement to Game Center: " + (int)GameConst.Achievement.BAD_DAY, second);
         Assert.Contains("Finished resetting achievements.", second);
-        string third = GameRun.PlayWith(prefs, Menu);
+        string third = GameRun.PlayWith(prefs, GameRun.Menu);
         Assert.DoesNotContain("Sending achievement", third);
     }
 
@@ -27,7 +24,7 @@ public class ServicesTests
     public void SignedOutTheBestScoreIsKeptButNoAchievementIsRecorded()
     {
         string prefs = GameRun.NewPrefs();
-        string output = GameRun.PlayWith(prefs, Menu + GameOver + "send \"Main Camera\" ShowAchievements", "--signed-out");
+        string output = GameRun.PlayWith(prefs, GameRun.Menu + GameRun.GameOver + "send \"Main Camera\" ShowAchievements", "--signed-out");
         Assert.Contains("[game center] not signed in", output);
         Assert.DoesNotContain("Set achievement state", output);
         Assert.DoesNotContain("[game center]   ", output);
@@ -47,7 +44,7 @@ public class ServicesTests
     [Fact]
     public void ShareFromTheResultsPostsTheScoreWithTheCaption()
     {
-        string output = GameRun.PlayWith(GameTests.SeenPrefs(), "wait 3;tap button_play;tap button_arcade;wait 43;tap btn_facebook_score");
+        string output = GameRun.PlayWith(GameRun.SeenPrefs(), "wait 3;tap button_play;tap button_arcade;wait 43;tap btn_facebook_score");
         Assert.Contains("[facebook] logged in", output);
         Assert.Contains("\" - \"Can you save more shots than me?\" - \"My score in Goalkeeper: 0\"", output);
     }
@@ -55,7 +52,7 @@ public class ServicesTests
     [Fact]
     public void MoreGamesShowsTheWebViewUntilEscape()
     {
-        string output = GameRun.Play(Menu + "tap button_moreGames;wait 1;key Escape;tap button_moreGames;wait 1");
+        string output = GameRun.Play(GameRun.Menu + "tap button_moreGames;wait 1;key Escape;tap button_moreGames;wait 1");
         Assert.Contains("[webview] loading http://links.studio.example/gck/moregames", output);
         Assert.Contains("[webview] hidden", output);
         int hidden = output.IndexOf("[webview] hidden");
@@ -65,7 +62,7 @@ public class ServicesTests
     [Fact]
     public void OfflineMoreGamesAndRateShowTheirPopups()
     {
-        string output = GameRun.Play(Menu + "tap button_moreGames;show;tap popup_connect/text_connect/button_ok;show;"
+        string output = GameRun.Play(GameRun.Menu + "tap button_moreGames;show;tap popup_connect/text_connect/button_ok;show;"
             + "tap button_rateGame;show;tap facebook_popup/text_connect/button_ok;show", "--offline");
         string[] screens = output.Split("--- screen");
         Assert.Contains("popup_connect", screens[1]);
@@ -78,7 +75,7 @@ public class ServicesTests
     [Fact]
     public void AnInterstitialComesBetweenResultsAndMenuAndTheBannerReturns()
     {
-        string output = GameRun.Play("wait 6;" + GameOver);
+        string output = GameRun.Play("wait 6;" + GameRun.GameOver);
         int banner = output.IndexOf("[ads] banner shown");
         int interstitial = output.IndexOf("[ads] interstitial shown");
         Assert.True(banner >= 0 && interstitial > banner);
