@@ -601,7 +601,7 @@ public class Startup : MonoBehaviour
 	// Method to hide FB dialog
 	void DismissFacebookDialog()
 	{
-		HideUIMenu(panelResults, false);
+		HideUIMenu(panelMain, false);
 		ShowPopupFacebook(false);
 	}
 
@@ -620,10 +620,8 @@ public class Startup : MonoBehaviour
         }
         else
         {
-            // Stopping by name does not affect a coroutine started from an IEnumerator, so a
-            // second press can run ShowMoreGames concurrently.
             base.StopCoroutine("ShowMoreGames");
-            base.StartCoroutine(ShowMoreGames());
+            base.StartCoroutine("ShowMoreGames");
         }
     }
 

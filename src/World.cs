@@ -280,6 +280,7 @@ public class World : MonoBehaviour {
         }
         
         _force_restart = false;
+        _end_of_game_processed = false;
         
         StartGame();
     }
@@ -955,13 +956,13 @@ public class World : MonoBehaviour {
     
     private void ShowMissOverlay()
     {
-        int overlay_id = Random.Range(0,3);
+        int overlay_id = Random.Range(0,N_MISS_OVERLAYS);
         _miss_overlays[overlay_id].GetComponent<Renderer>().enabled    = true;
         _miss_overlays[overlay_id].GetComponent<Animation>().Play();
     }
     private void ShowSaveOverlay()
     {
-        int overlay_id  = Random.Range(0,14);
+        int overlay_id  = Random.Range(0,N_SAVE_OVERLAYS);
         _save_overlays[overlay_id].GetComponent<Renderer>().enabled    = true;
         _save_overlays[overlay_id].GetComponent<Animation>().Play();
     }
@@ -1277,13 +1278,13 @@ public class World : MonoBehaviour {
 
     private void PlayGoal()
     {
-        int goal_ID = Random.Range((int)WorldAudioClips.WAC_GOAL1, (int)WorldAudioClips.WAC_GOAL3);
+        int goal_ID = Random.Range((int)WorldAudioClips.WAC_GOAL1, (int)WorldAudioClips.WAC_GOAL3 + 1);
         this.PlayClip(this._audio_crowd_events, goal_ID);
     }
     private void PlayMiss()
     {
         Ball ball           = _football.GetComponent<Ball>();
-        int miss_ID         = Random.Range((int)WorldAudioClips.WAC_MISS1, (int)WorldAudioClips.WAC_MISS2);
+        int miss_ID         = Random.Range((int)WorldAudioClips.WAC_MISS1, (int)WorldAudioClips.WAC_MISS2 + 1);
         // A ball the keeper touched but could not stop always uses the close-call sound.
         if(ball.HasTouched())
         {
@@ -1689,7 +1690,8 @@ public class World : MonoBehaviour {
 
     private void DestroyCameras()
     {
-
+        Destroy(GetComponent<MenuDebug>());
+        Destroy(GetComponent<CameraDebug>());
     }
     private void DestroyLights()
     {

@@ -107,11 +107,14 @@ public class GameTests
     [Fact]
     public void TheAppGoingToTheBackgroundPausesAndTheResetButtonRestarts()
     {
-        string output = GameRun.PlayWith(GameRun.SeenPrefs(), Kick + "wait 3;pause;show;resume;tap button_resume;tap reset;wait 0.5;show");
+        string output = GameRun.PlayWith(GameRun.SeenPrefs(), Kick + "wait 3;pause;show;resume;tap button_resume;tap reset;wait 0.5;show;"
+            + "wait 40;tap button_playAgain;wait 2.5;tap reset;wait 0.5;show");
         string[] screens = output.Split("--- screen");
         Assert.Contains("panels: pausePanel", screens[1]);
+        Assert.Contains("ready", screens[2]);
+        Assert.Contains("lifelost1", screens[2]);
+        // After "Play again" the reset button restarts too.
         Assert.Contains("ready", GameRun.LastShown(output, "in game"));
-        Assert.Contains("lifelost1", GameRun.LastShown(output, "in game"));
     }
 
     [Fact]
@@ -119,11 +122,15 @@ public class GameTests
     {
         string prefs = GameRun.SeenPrefs();
         string output = GameRun.PlayWith(prefs, StartGame + "debug on;wait 0.1;click 300 222;click 300 438;click 300 114;wait 0.1;show;"
-            + "click 300 290;wait 0.5;show;send \"Main Camera\" SaveSettings");
+            + "click 300 290;wait 0.5;show;send \"Main Camera\" SaveSettings;"
+            + "tap pause;tap button_mainMenu;wait 1;tap button_play;tap button_arcade;wait 3;debug on;wait 0.1;click 300 114");
         string[] screens = output.Split("--- screen");
         Assert.Contains("goal zone: GoalZone0, GoalZone1, GoalZone2, GoalZone3, GoalZone4, GoalZone5", screens[1]);
         Assert.Contains("toggle [x] \"Camera behind\"", screens[1]);
         Assert.Contains("ready", screens[2]);
+        // A second game's debug window switches the camera as the first's does.
+        Assert.Contains("Switched to camera 1: Camera Behind", screens[2]);
+        Assert.DoesNotContain("No camera", output);
         string saved = System.IO.File.ReadAllText(prefs);
         Assert.Contains("int\tShow trajectory\t1", saved);
         Assert.Contains("string\tCamera name1\tCamera Behind", saved);

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Ground's goal, out and away decisions, run in this process on the engine stand-in.</summary>
+/// <summary>Ground's goal, out and away decisions and World's result overlays and crowd sounds, run in this
+/// process on the engine stand-in.</summary>
 public class GoalRulesTests : IDisposable
 {
     readonly GameObject _camera, _stadium, _ball;
@@ -51,5 +54,49 @@ public class GoalRulesTests : IDisposable
         _ball.transform.position = new Vector3(0, 0.1f, 6);
         body.velocity = new Vector3(0, 0, 10);
         Assert.True(_ground.IsAway(_ball));
+    }
+
+    [Fact]
+    public void EveryMissAndSaveOverlayAndCrowdSoundCanBeDrawn()
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        World world = _camera.AddComponent<World>();
+        _ball.AddComponent<Ball>();
+        typeof(World).GetField("_football", flags).SetValue(world, _ball);
+        AudioSource events = _camera.AddComponent<AudioSource>();
+        typeof(World).GetField("_audio_crowd_events", flags).SetValue(world, events);
+        AudioClip[] clips = (AudioClip[])typeof(World).GetField("_audio_clips", flags).GetValue(world);
+        string[] sounds = { "miss1", "miss2", "close", "goal1", "goal2", "goal3" };
+        for (int i = 0; i < sounds.Length; i++) clips[i + 1] = (AudioClip)Resources.Load("audio/" + sounds[i]);
+        var overlays = new List<GameObject>();
+        foreach (string field in new[] { "_miss_overlays", "_save_overlays" })
+        {
+            GameObject[] array = (GameObject[])typeof(World).GetField(field, flags).GetValue(world);
+            for (int i = 0; i < array.Length; i++)
+            {
+                array[i] = new GameObject(field + i);
+                array[i].AddComponent<MeshRenderer>().enabled = false;
+                array[i].AddComponent<Animation>();
+                overlays.Add(array[i]);
+            }
+        }
+
+        var heard = new HashSet<string>();
+        for (int draw = 0; draw < 300; draw++)
+        {
+            typeof(World).GetMethod("ShowMissOverlay", flags).Invoke(world, null);
+            typeof(World).GetMethod("ShowSaveOverlay", flags).Invoke(world, null);
+            foreach (string sound in new[] { "PlayGoal", "PlayMiss" })
+            {
+                typeof(World).GetMethod(sound, flags).Invoke(world, null);
+                heard.Add(events.clip.name);
+            }
+        }
+        foreach (GameObject overlay in overlays)
+        {
+            Assert.True(overlay.GetComponent<Renderer>().enabled, overlay.name);
+            UnityEngine.Object.DestroyImmediate(overlay);
+        }
+        Assert.Equal(new[] { "goal1", "goal2", "goal3", "miss1", "miss2" }, new SortedSet<string>(heard));
     }
 }

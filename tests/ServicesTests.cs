@@ -52,10 +52,12 @@ public class ServicesTests
     [Fact]
     public void MoreGamesShowsTheWebViewUntilEscape()
     {
-        string output = GameRun.Play(GameRun.Menu + "tap button_moreGames;wait 1;key Escape;tap button_moreGames;wait 1");
+        string output = GameRun.Play(GameRun.Menu + "tap button_moreGames;tap button_moreGames;wait 1;key Escape;tap button_moreGames;wait 1");
         Assert.Contains("[webview] loading http://links.studio.example/gck/moregames", output);
         Assert.Contains("[webview] hidden", output);
         int hidden = output.IndexOf("[webview] hidden");
+        // A double tap shows the page once.
+        Assert.Equal(2, output.Substring(0, hidden).Split("[webview] showing").Length);
         Assert.Contains("[webview] showing", output.Substring(hidden));
     }
 
@@ -69,6 +71,7 @@ public class ServicesTests
         Assert.Contains("panels: mainPanel", screens[2]);
         Assert.Contains("facebook_popup", screens[3]);
         Assert.DoesNotContain("facebook_popup", screens[4]);
+        Assert.Contains("panels: mainPanel", screens[4]);
         Assert.Contains("[url] http://links.studio.example/gck/rate", output);
     }
 
