@@ -81,15 +81,6 @@ namespace UnityEngine
             ApplyPoses();
         }
 
-        public void Stop(string name)
-        {
-            AnimationState s = this[name];
-            if (s == null) return;
-            s.m_playing = false;
-            s.time = 0;
-            ApplyPoses();
-        }
-
         public void Rewind() { foreach (AnimationState s in m_states) s.time = 0; }
         public void SyncLayer(int layer) { }
 

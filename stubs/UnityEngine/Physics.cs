@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not Unity itself): a small physics step. Rigidbodies move under gravity;
 // a rigidbody's sphere collides with boxes (axis-aligned: rotation is ignored) and spheres, is pushed out,
-// bounces with the materials' bounciness and sends OnCollisionEnter to both sides; triggers send
-// OnTriggerEnter. MeshCollider takes part in nothing. Raycasts test the same shapes.
+// bounces with the materials' bounciness and sends OnCollisionEnter to both sides. MeshCollider takes
+// part in nothing. Raycasts test the same shapes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +28,6 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         PhysicMaterial m_material;
 
         public PhysicMaterial material
@@ -151,11 +150,6 @@ namespace UnityEngine
             var pair = (sphere, other);
             bool entered = !s_contacts.Contains(pair) && !touching.Contains(pair);
             touching.Add(pair);
-            if (sphere.isTrigger || other.isTrigger)
-            {
-                if (entered) SendBoth("OnTriggerEnter", sphere, other, other, sphere);
-                return;
-            }
             body.transform.position += Freeze(normal * depth, body.constraints);
             float vn = Vector3.Dot(body.velocity, normal);
             if (vn < 0)

@@ -32,8 +32,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-
         static Object LoadFile(string file)
         {
             switch (Path.GetExtension(file).ToLowerInvariant())

@@ -168,7 +168,6 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
-        public static void LogException(Exception exception) { Engine.LogException(exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void Break() { }
     }
@@ -181,9 +180,6 @@ namespace UnityEngine
 
         /// <summary>Integer range: the maximum is excluded (min when max &lt;= min).</summary>
         public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
-
-        /// <summary>Float range: both ends included.</summary>
-        public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
     }
 
     public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
