@@ -97,7 +97,6 @@ namespace UnityEngine
         Transform m_transform;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject(string name) : this(name, true) { }
 
