@@ -538,7 +538,7 @@ public class ArcadeMode : MonoBehaviour
         // target is 1.0 and the start is 1.15.
         _scale_factor = active ? 1.15f : 1.0f;
         _current_scale = active ? 1.0f : 1.15f;
-        _active_powerups[(int)AMPowerups.POWERUP_BIG_GOALIE-1] = true;
+        _active_powerups[(int)AMPowerups.POWERUP_BIG_GOALIE-1] = active;
     }
 
     private void SetMagicNet()
@@ -924,14 +924,15 @@ public class ArcadeMode : MonoBehaviour
         _current_pu_index = 0;
         _current_pu_phase = 0;
 
-        ResetGoalSense();
-        ForceResetBigGoalie();
-        ResetMinions();
-
+        // Queued power-ups are dropped first, so the resets below clear every slot.
         for(int i = 0; i < 3 ; i++)
         {
             _start_powerups[i] = ArcadeMode.AMPowerups.POWERUP_NONE;
         }
+
+        ResetGoalSense();
+        ForceResetBigGoalie();
+        ResetMinions();
     }
 
     private void DeleteDefender(GameObject defender)

@@ -10,9 +10,9 @@ public class Ball : MonoBehaviour
 {
     private const float RADIUS = 0.11f;
 
-    // TrajectorySimulation lays one preview segment per fixed step and sizes each segment as
-    // distance * (0.03 + 0.3 * _factor) / 72. A flight of 1.44 / (0.03 + 0.3 * _factor) seconds
-    // makes a segment the distance the ball covers in one 0.02 s step (0.02 * 72 = 1.44).
+    // TrajectorySimulation sizes each preview segment as distance * (0.03 + 0.3 * _factor) / 72.
+    // A flight of 1.44 / (0.03 + 0.3 * _factor) seconds makes a segment the distance the ball
+    // covers in one 0.02 s step (0.02 * 72 = 1.44).
     private const float PREVIEW_TIME = 1.44f;
     // Difficulty 1 gives a factor of 4.7 (1.0 s to the goal line), difficulty 6 gives 7.2 (0.66 s).
     private const float FACTOR_EASIEST = 4.7f;
@@ -42,9 +42,6 @@ public class Ball : MonoBehaviour
             // The ball waits on its spot until it is kicked: the World reads any velocity as a kick.
             _body.useGravity = false;
             _body.velocity = Vector3.zero;
-            // TrajectorySimulation adds mass * gravity to the preview velocity once a segment, that
-            // is once a fixed step, so the mass is the step for the preview to follow the flight.
-            _body.mass = Time.fixedDeltaTime;
         }
 
         _audio_hit = gameObject.AddComponent<AudioSource>();

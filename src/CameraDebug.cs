@@ -135,7 +135,10 @@ public class CameraDebug : MonoBehaviour
 	void ChangeCamera(int new_camera)
 	{
 		_ground.SwitchToCamera(new_camera);		
-		Destroy(_temp_camera);
+		if(_temp_camera)
+		{
+			Destroy(_temp_camera.gameObject);
+		}
 	}
 
 	void WindowsDraw(int windows_id)

@@ -783,7 +783,7 @@ public class Goalkeeper : MonoBehaviour
 						_start_time = 0;
 						_is_dragging = false;
 						_end_drag = end_drag;
-						_input_debug.GetComponent<Renderer>().enabled = true;
+						_input_debug.GetComponent<Renderer>().enabled = _show_swipe_lines;
 					}
 					_start_time = 0;
 					_last_update = Time.time;

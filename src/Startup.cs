@@ -609,8 +609,7 @@ public class Startup : MonoBehaviour
     void MoreGames()
     {
         Debug.Log("Pressed More games button");
-        // Reachability is sampled once in Start and never refreshed, so this check reflects
-        // connectivity at launch.
+        network = Application.internetReachability;
         if (network == NetworkReachability.NotReachable)
         {
             Debug.Log("Showing offline More games screen");
@@ -679,6 +678,7 @@ public class Startup : MonoBehaviour
     void RateGame()
     {
         Debug.Log("Pressed Rate game button");
+        network = Application.internetReachability;
 		if (network == NetworkReachability.NotReachable)
         {
             Debug.Log("Showing offline Rate game screen");
@@ -903,7 +903,7 @@ public class StringTable
             { SystemLanguage.Italian, "it" },
             { SystemLanguage.Portuguese, "pt" },
             { SystemLanguage.Spanish, "es" },
-            { SystemLanguage.Turkish, "tk" }
+            { SystemLanguage.Turkish, "tr" }
         };
 
         _labels_dictionary = new Dictionary<string, string >();

@@ -226,7 +226,7 @@ public class TellarenGameCenterManager : MonoBehaviour
 
     public void ShowAchievements()
     {
-        if (_game_center_available == false)
+        if (Social.localUser == null)
         {
             return;
         }

@@ -32,6 +32,7 @@ class TimerUI : MonoBehaviour {
 	public void SetTimer( float timeout ){
 		_timeout = timeout;
 		_current_time = Time.time;
+		_done = false;
 	}
 	
 	void Update() {
@@ -64,7 +65,7 @@ class TimerUI : MonoBehaviour {
 				target_timer.SetTimer( 2f );
 			}
 			
-			// This latch makes the switch fire only once. Nothing shown clears it except Start.
+			// This latch makes the switch fire only once, until Start or SetTimer clears it.
 			_done = true;
 		}	
 	}

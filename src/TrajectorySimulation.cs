@@ -130,7 +130,7 @@ public class TrajectorySimulation : MonoBehaviour {
 			}
 			
 			//velocity has gravity overtime
-			velocity += r.mass* Physics.gravity;
+			velocity += Physics.gravity * travelTime;
 			
 			//raycast
 			RaycastHit hit;
@@ -145,10 +145,10 @@ public class TrajectorySimulation : MonoBehaviour {
 				segments[i] 		= segments[i - 1] + velocity.normalized * hit.distance;
 				
 				//First remove gravity by multidimension
-				velocity -= r.mass*Physics.gravity;
+				velocity -= Physics.gravity * travelTime;
 				
 				//friction
-				velocity -= new Vector3( hit.collider.material.dynamicFriction, hit.collider.material.dynamicFriction, hit.collider.material.dynamicFriction );
+				velocity -= velocity.normalized * hit.collider.material.dynamicFriction;
 				
 				velocity = Vector3.Reflect(velocity, hit.normal);
 				
@@ -160,7 +160,7 @@ public class TrajectorySimulation : MonoBehaviour {
 			}
 			
 			//update total time of object travel for use in our time calcs
-			total_time += Time.fixedDeltaTime;
+			total_time += travelTime;
 		}
 		
 		if( showSegmentCount < segmentCount-1 ){

@@ -622,8 +622,6 @@ public class World : MonoBehaviour {
         _overlay_minions        = GameObject.Find("minions");
         _multiplier_indicator   = GameObject.FindGameObjectWithTag("MultiplierIndicator");
 
-        // _arcade_mode is only assigned when CreateStadium builds a new stadium. If a stadium is
-        // already in the scene, this call has no component to work on.
         _arcade_mode.InitPowerupScripts();
 
         if (MultiplierIndicator)
@@ -735,6 +733,10 @@ public class World : MonoBehaviour {
             // finds them on the stadium object.
             _arcade_mode = _stadium.AddComponent<ArcadeMode>();
             ground_script.CreateZones();
+        }
+        else
+        {
+            _arcade_mode = _stadium.GetComponent<ArcadeMode>();
         }
     }
     public void CreateActors()

@@ -92,8 +92,8 @@ public class GameTests
     [Fact]
     public void SavesInARowRaiseTheMultiplierAndWinBackALifeAndArmAPowerup()
     {
-        string output = GameRun.PlayWith(GameRun.SeenPrefs(), StartGame + "wait 3;" + AlwaysWin + "wait 24;show;"
-            + "tap 1.powerup/powerup_btn_anim;wait 5;show");
+        string armed = StartGame + "wait 3;" + AlwaysWin + "wait 24;";
+        string output = GameRun.PlayWith(GameRun.SeenPrefs(), armed + "show;tap 1.powerup/powerup_btn_anim;wait 5;show");
         string[] screens = output.Split("--- screen");
         Assert.Contains("scoreValue=\"9\"", screens[1]);
         Assert.Contains("multiplier_indicator=\"x2\"", screens[1]);
@@ -102,6 +102,9 @@ public class GameTests
         Assert.Contains("Sending achievement to Game Center: " + (int)GameConst.Achievement.X2_MULTIPLIER, output);
         Assert.Contains("Sending achievement to Game Center: " + (int)GameConst.Achievement.FIRST_POWER, screens[1] + screens[2]);
         Assert.Contains("goal zone: GoalTarget", screens[2]);
+        // A power-up tapped just before a reset does not carry into the new game.
+        string reset = GameRun.PlayWith(GameRun.SeenPrefs(), armed + "tap 1.powerup/powerup_btn_anim;tap reset;wait 0.5;show");
+        Assert.DoesNotContain("active_ring", GameRun.LastShown(reset, "in game"));
     }
 
     [Fact]

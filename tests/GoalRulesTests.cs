@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Ground's goal, out and away decisions and World's result overlays and crowd sounds, run in this
-/// process on the engine stand-in.</summary>
+/// <summary>Ground's goal, out and away decisions, World's result overlays and crowd sounds, and the kick's
+/// preview path, run in this process on the engine stand-in.</summary>
 public class GoalRulesTests : IDisposable
 {
     readonly GameObject _camera, _stadium, _ball;
@@ -98,5 +98,42 @@ public class GoalRulesTests : IDisposable
             UnityEngine.Object.DestroyImmediate(overlay);
         }
         Assert.Equal(new[] { "goal1", "goal2", "goal3", "miss1", "miss2" }, new SortedSet<string>(heard));
+    }
+
+    [Fact]
+    public void TheKickPreviewFollowsTheFlightAndSlowsAtABounce()
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        _ball.transform.position = new Vector3(0, 0.11f, 11);
+        Ball ball = _ball.AddComponent<Ball>();
+        ball.Kick();
+        Engine.RunFrame();
+        TrajectorySimulation preview = _ball.GetComponent<TrajectorySimulation>();
+        // The ball in flight passes where the preview ends, as high as the preview says.
+        Vector3 end = preview.GetPositionAtGoal();
+        for (int frame = 0; frame < 60 && _ball.transform.position.z > end.z; frame++) Engine.RunFrame();
+        Assert.Equal(end.y, _ball.transform.position.y, 1);
+
+        GameObject wall = new GameObject("Wall");
+        try
+        {
+            wall.transform.position = new Vector3(0, 1, 5);
+            wall.transform.localScale = new Vector3(10, 10, 0.2f);
+            wall.AddComponent<BoxCollider>().material.dynamicFriction = 0.5f;
+            ball.Reset(new Vector3(0, 0, 11));
+            Engine.RunFrame();
+            ball.Kick();
+            Engine.RunFrame();
+            preview = _ball.GetComponent<TrajectorySimulation>();
+            Assert.Equal("Wall", preview.hitObject.name);
+            Vector3[] speeds = (Vector3[])typeof(TrajectorySimulation).GetField("segment_speed", flags).GetValue(preview);
+            int bounce = Array.FindIndex(speeds, v => v.z > 0);
+            Assert.True(speeds[bounce].magnitude < speeds[bounce - 1].magnitude);
+            Assert.Equal(0f, speeds[bounce].x, 3);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(wall);
+        }
     }
 }

@@ -28,6 +28,7 @@ public class ServicesTests
         Assert.Contains("[game center] not signed in", output);
         Assert.DoesNotContain("Set achievement state", output);
         Assert.DoesNotContain("[game center]   ", output);
+        Assert.Contains("[alert] Game Center: Sign in to Game Center to see your achievements.", output);
         Assert.Contains("int\tlocal_statsGAMES_PLAYED\t1", System.IO.File.ReadAllText(prefs));
     }
 

@@ -21,7 +21,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool useGravity = true;
-        public float mass = 1f;
         public RigidbodyConstraints constraints;
     }
 
