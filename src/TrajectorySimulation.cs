@@ -113,8 +113,6 @@ public class TrajectorySimulation : MonoBehaviour {
 		_hitObject = null;
 		
 		//simulate trajectory
-		Rigidbody r = ball.gameObject.GetComponent<Rigidbody>();
-		
 		for (int i = 1; i < segmentCount; i++) {
 			//limit calculate from initial force
 			if( i > showSegmentCount+2 ){
