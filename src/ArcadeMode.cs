@@ -101,9 +101,9 @@ public class ArcadeMode : MonoBehaviour
 
         _current_pu_index = 0;
 
-        _saves_level_up = 3;
-        _saves_power_up = 4;
-        _saves_extra_life = 5;
+        _saves_level_up = GameConst.SAVES_TO_LEVEL_UP;
+        _saves_power_up = GameConst.SAVES_TO_POWER_UP;
+        _saves_extra_life = GameConst.SAVES_TO_EXTRA_LIFE;
         _duration_goalie_sense = 2;
         _duration_big_goalie = 3;
 
@@ -198,7 +198,7 @@ public class ArcadeMode : MonoBehaviour
         ResetPowerups();
 
         _saves_row = 0;
-        _lives = 3;
+        _lives = GameConst.INITIAL_LIVES;
         UpdateLives();
         _goals = 0;
         _saves = 0;
@@ -472,16 +472,16 @@ public class ArcadeMode : MonoBehaviour
 
     public void EndOfGame()
     {
-        _time_out = 3.0f;
+        _time_out = GameConst.END_OF_GAME_TIME_OUT;
 
         TellarenGameCenterManager.GetInstance().SubmitScoreToReport(_current_score);
 
         // CHECK FOR ACHIEVEMENTS
-        if (_score_before_powerups >= 30)
+        if (_score_before_powerups >= GameConst.THE_HARD_WAY_NUM_POINTS)
             TellarenGameCenterManager.GetInstance().RecordAchievement(GameConst.Achievement.THE_HARD_WAY);
-        if (_goals >= 10)
+        if (_goals >= GameConst.BUTTER_FINGERS_NUM_GOALS)
             TellarenGameCenterManager.GetInstance().RecordAchievement(GameConst.Achievement.BUTTER_FINGERS);
-        if (_num_powerups_used >= 10)
+        if (_num_powerups_used >= GameConst.OH_SO_POWERFUL_NUM_POWERUPS)
             TellarenGameCenterManager.GetInstance().RecordAchievement(GameConst.Achievement.OH_SO_POWERFUL);
 
         TellarenGameCenterManager.GetInstance().UpdateLocalStats(_saves, _goals, _extra_lives_earned, _current_score, _highest_multiplier);
@@ -536,8 +536,8 @@ public class ArcadeMode : MonoBehaviour
     {
         // The goalie starts growing from 1.0 toward 1.15. When the power-up is turned off, the
         // target is 1.0 and the start is 1.15.
-        _scale_factor = active ? 1.15f : 1.0f;
-        _current_scale = active ? 1.0f : 1.15f;
+        _scale_factor = active ? GameConst.POWERUP_SCALE : 1.0f;
+        _current_scale = active ? 1.0f : GameConst.POWERUP_SCALE;
         _active_powerups[(int)AMPowerups.POWERUP_BIG_GOALIE-1] = active;
     }
 

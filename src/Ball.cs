@@ -49,8 +49,8 @@ public class Ball : MonoBehaviour
         _audio_hit.clip = (AudioClip)Resources.Load("audio/ball_hit");
 
         // Debug settings kept by MenuDebug.SaveSettings
-        _show_trajectory = PlayerPrefs.GetInt("Show trajectory", 0) == 1;
-        _dificulty = PlayerPrefs.GetInt("Difficulty", 1);
+        _show_trajectory = PlayerPrefs.GetInt(GameConst.SAVE_KEY_SHOW_TRAJECTORY, 0) == 1;
+        _dificulty = PlayerPrefs.GetInt(GameConst.SAVE_KEY_DIFFICULTY, 1);
         _level = 1;
         _kick_position = transform.position;
         UpdateDifficulty();

@@ -19,20 +19,20 @@ public class BallDebug : MonoBehaviour
 	{
 		if(_menu && _menu._active)
 		{
-			int xpos = 250;
+			int xpos = GameConst.DEBUG_MENU_X;
 			int ypos = 464;
-			Rect debug = new Rect(xpos, ypos, 520, 36);
+			Rect debug = new Rect(xpos, ypos, GameConst.DEBUG_WIDTH, GameConst.DEBUG_HEIGHT);
 			
 			GUI.skin.font = _menu._font;
 			
-			GUI.Label(debug,"-------------------------------------------");
-			ypos -= 36;
+			GUI.Label(debug,GameConst.DEBUG_SEPARATOR);
+			ypos -= GameConst.DEBUG_HEIGHT;
 
-			debug = new Rect(xpos, ypos, 520, 36);    	
+			debug = new Rect(xpos, ypos, GameConst.DEBUG_WIDTH, GameConst.DEBUG_HEIGHT);    	
 			_ball._show_trajectory = GUI.Toggle(debug,_ball._show_trajectory,"Show trajectory");
 
-			ypos -= 36;
-			debug = new Rect(xpos, ypos, 520, 36);    	
+			ypos -= GameConst.DEBUG_HEIGHT;
+			debug = new Rect(xpos, ypos, GameConst.DEBUG_WIDTH, GameConst.DEBUG_HEIGHT);    	
 			GUI.Label(debug, "Speed");
 
 			debug.x += 300;
@@ -44,7 +44,7 @@ public class BallDebug : MonoBehaviour
 			_ball.UpdateDifficulty();	
 			// GoalDebug starts its rows at this position, so it depends on this panel running
 			// first.
-			_menu._ball_y_pos = ypos - 36;
+			_menu._ball_y_pos = ypos - GameConst.DEBUG_HEIGHT;
 		}
 	}
 }

@@ -95,15 +95,15 @@ public class CameraDebug : MonoBehaviour
 		// Debug panel
 		if(_menu._active)
 		{		
-			int xpos = 250;
+			int xpos = GameConst.DEBUG_MENU_X;
 			// Positioned below GoalDebug's rows by reading the y it stored in the menu.
 			int ypos = _menu._goalie_y_pos;
-			Rect debug = new Rect(xpos, ypos, 520, 36);
+			Rect debug = new Rect(xpos, ypos, GameConst.DEBUG_WIDTH, GameConst.DEBUG_HEIGHT);
 			
-			GUI.Label(debug,"-------------------------------------------");
-			ypos -= 36;
+			GUI.Label(debug,GameConst.DEBUG_SEPARATOR);
+			ypos -= GameConst.DEBUG_HEIGHT;
 
-			debug = new Rect(xpos, ypos, 520, 36);    	
+			debug = new Rect(xpos, ypos, GameConst.DEBUG_WIDTH, GameConst.DEBUG_HEIGHT);    	
 			bool second_camera_new = GUI.Toggle(debug,_second_camera,"Camera behind");
 			// The index is worked out from the old value before it is updated: behind camera 1,
 			// main camera 0.
@@ -116,7 +116,7 @@ public class CameraDebug : MonoBehaviour
 			}
 
 			// The Reset button sits 180 pixels below the toggle, five rows down.
-			debug = new Rect(xpos, ypos+180, 520, 36);    	
+			debug = new Rect(xpos, ypos+180, GameConst.DEBUG_WIDTH, GameConst.DEBUG_HEIGHT);    	
 			if(GUI.Button(debug,"Reset"))
 			{			
 				_world.ForceReset();
@@ -188,7 +188,7 @@ public class CameraDebug : MonoBehaviour
 				Destroy(temp);		
 			}
 			
-			_temp_camera.name 			= "Temp Camera";
+			_temp_camera.name 			= GameConst.TEMP_CAMERA_NAME;
 			// The mask 1 limits the copy to the first layer.
 			_temp_camera.cullingMask	= 1; 
 		}

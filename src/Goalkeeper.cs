@@ -910,31 +910,31 @@ public class Goalkeeper : MonoBehaviour
 		switch (direction)
 		{
 			case DivingDirection.DV_LOW_LEFT:
-				animation_name = "bottom_left";
+				animation_name = GameConst.ANIM_GK_LEFT_BOTTOM;
 				break;
 
 			case DivingDirection.DV_MID_LEFT:
-				animation_name = "top_left";
+				animation_name = GameConst.ANIM_GK_LEFT_MED;
 				break;
 
 			case DivingDirection.DV_HIGH_LEFT:
-				animation_name = "top_left";
+				animation_name = GameConst.ANIM_GK_LEFT_HIGH;
 				break;
 
 			case DivingDirection.DV_HIGH:
-				animation_name = "jump_up";
+				animation_name = GameConst.ANIM_GK_JUMP_UP;
 				break;
 
 			case DivingDirection.DV_HIGH_RIGHT:
-				animation_name = "top_right";
+				animation_name = GameConst.ANIM_GK_RIGHT_HIGH;
 				break;
 
 			case DivingDirection.DV_MID_RIGHT:
-				animation_name = "top_right";
+				animation_name = GameConst.ANIM_GK_RIGHT_MED;
 				break;
 
 			case DivingDirection.DV_LOW_RIGHT:
-				animation_name = "bottom_right";
+				animation_name = GameConst.ANIM_GK_RIGHT_BOTTOM;
 				break;
 
 			default:

@@ -17,7 +17,6 @@ public class Ground : MonoBehaviour
     // A ball this far up the pitch from the goal line, or at rest in front of it, is away.
     private const float AWAY_DISTANCE = 5.0f;
     private const float REST_SPEED = 0.5f;
-    private const int N_ZONES = 6;
     private const int N_DEFAULT_CAMERAS = 2;
 
     // Zones: 0 top right, 1 top centre, 2 top left, 3 bottom right, 4 bottom centre, 5 bottom
@@ -66,8 +65,8 @@ public class Ground : MonoBehaviour
     void Awake()
     {
         // Debug settings kept by MenuDebug.SaveSettings
-        _area_on_goal = PlayerPrefs.GetInt("Target zone", 0) == 1;
-        _always_win = PlayerPrefs.GetInt("Reset goalkeeper", 0) == 1;
+        _area_on_goal = PlayerPrefs.GetInt(GameConst.SAVE_KEY_TARGET_ZONE, 0) == 1;
+        _always_win = PlayerPrefs.GetInt(GameConst.SAVE_KEY_RESET_GOALIE_POSITION, 0) == 1;
         LoadCameras();
     }
 
@@ -104,8 +103,8 @@ public class Ground : MonoBehaviour
     {
         Material target_material = Resources.Load("Materials/target") as Material;
 
-        _goal_zones = new GameObject[N_ZONES];
-        for (int i = 0; i < N_ZONES; ++i)
+        _goal_zones = new GameObject[GameConst.N_GOAL_ZONES];
+        for (int i = 0; i < GameConst.N_GOAL_ZONES; ++i)
         {
             GameObject zone = new GameObject("GoalZone" + i.ToString());
             // Just in front of the goal line, one cell of the mouth in size
@@ -177,7 +176,7 @@ public class Ground : MonoBehaviour
     {
         World world = GetWorld();
         int zone_id = world ? world.GetZoneId() : 4;
-        if (zone_id < 0 || zone_id >= N_ZONES)
+        if (zone_id < 0 || zone_id >= GameConst.N_GOAL_ZONES)
         {
             zone_id = 4;
         }
@@ -277,7 +276,7 @@ public class Ground : MonoBehaviour
     {
         if (_goal_zones != null)
         {
-            for (int i = 0; i < N_ZONES; ++i)
+            for (int i = 0; i < GameConst.N_GOAL_ZONES; ++i)
             {
                 Destroy(_goal_zones[i]);
             }
@@ -319,7 +318,7 @@ public class Ground : MonoBehaviour
             return;
         }
 
-        for (int i = 0; i < N_ZONES; ++i)
+        for (int i = 0; i < GameConst.N_GOAL_ZONES; ++i)
         {
             if (_goal_zones[i])
             {
@@ -334,20 +333,20 @@ public class Ground : MonoBehaviour
     /// </summary>
     private void LoadCameras()
     {
-        int count = PlayerPrefs.GetInt("Camera count", 0);
+        int count = PlayerPrefs.GetInt(GameConst.SAVE_KEY_CAMERA_COUNT, 0);
 
         if (count > 0)
         {
             for (int i = 0; i < count; ++i)
             {
-                string name = PlayerPrefs.GetString("Camera name" + i, "Camera " + i.ToString());
-                Vector3 position = new Vector3(PlayerPrefs.GetFloat("Transform_x" + i, 0.0f),
-                                               PlayerPrefs.GetFloat("Transform_y" + i, 0.0f),
-                                               PlayerPrefs.GetFloat("Transform_z" + i, 0.0f));
-                Vector3 rotation = new Vector3(PlayerPrefs.GetFloat("Rotation_x" + i, 0.0f),
-                                               PlayerPrefs.GetFloat("Rotation_y" + i, 0.0f),
-                                               PlayerPrefs.GetFloat("Rotation_z" + i, 0.0f));
-                float fov = PlayerPrefs.GetFloat("Camera FOV" + i, 32.0f);
+                string name = PlayerPrefs.GetString(GameConst.SAVE_KEY_CAMERA_NAME + i, "Camera " + i.ToString());
+                Vector3 position = new Vector3(PlayerPrefs.GetFloat(GameConst.SAVE_KEY_CAMERA_TRANSFORM_X + i, 0.0f),
+                                               PlayerPrefs.GetFloat(GameConst.SAVE_KEY_CAMERA_TRANSFORM_Y + i, 0.0f),
+                                               PlayerPrefs.GetFloat(GameConst.SAVE_KEY_CAMERA_TRANSFORM_Z + i, 0.0f));
+                Vector3 rotation = new Vector3(PlayerPrefs.GetFloat(GameConst.SAVE_KEY_CAMERA_ROTATION_X + i, 0.0f),
+                                               PlayerPrefs.GetFloat(GameConst.SAVE_KEY_CAMERA_ROTATION_Y + i, 0.0f),
+                                               PlayerPrefs.GetFloat(GameConst.SAVE_KEY_CAMERA_ROTATION_Z + i, 0.0f));
+                float fov = PlayerPrefs.GetFloat(GameConst.SAVE_KEY_CAMERA_FOV + i, 32.0f);
                 StoreCamera(name, position, rotation, fov);
             }
         }
@@ -357,7 +356,7 @@ public class Ground : MonoBehaviour
             StoreCamera("Camera Main", main_camera.transform.position, main_camera.transform.eulerAngles,
                         main_camera.fieldOfView);
             // Behind the kicker, looking back at the goal
-            StoreCamera("Camera Behind", new Vector3(0.0f, 3.0f, 32.0f), new Vector3(5.0f, 180.0f, 0.0f),
+            StoreCamera(GameConst.CAMERA_BEHIND_NAME, new Vector3(0.0f, 3.0f, 32.0f), new Vector3(5.0f, 180.0f, 0.0f),
                         main_camera.fieldOfView);
         }
 

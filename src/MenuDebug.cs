@@ -28,7 +28,7 @@ public class MenuDebug : MonoBehaviour
 		
 		if(_show_debug_in_game)
 		{
-			Rect debug = new Rect(250, 500, 300, 36);
+			Rect debug = new Rect(GameConst.DEBUG_MENU_X, GameConst.DEBUG_MENU_Y, 300, GameConst.DEBUG_HEIGHT);
 			float active_height = 420.0f;
 			float deactivate_height = 30.0f;
 			debug.x -= 20;
@@ -82,24 +82,24 @@ public class MenuDebug : MonoBehaviour
 		Ball ball 	= Utils.GetComponent<Ball>("Football");
 		Ground ground	= Utils.GetComponent<Ground>("Stadium");
 
-		PlayerPrefs.SetInt("Show debug menu",_active? 1:0);
-		PlayerPrefs.SetInt("Target zone",ground._area_on_goal? 1:0);
-		PlayerPrefs.SetInt("Show trajectory",ball._show_trajectory? 1:0);
-		PlayerPrefs.SetInt("Difficulty",ball._dificulty);
-		PlayerPrefs.SetInt("Reset goalkeeper",ground._always_win? 1:0);
+		PlayerPrefs.SetInt(GameConst.SAVE_KEY_DEBUG_MENU,_active? 1:0);
+		PlayerPrefs.SetInt(GameConst.SAVE_KEY_TARGET_ZONE,ground._area_on_goal? 1:0);
+		PlayerPrefs.SetInt(GameConst.SAVE_KEY_SHOW_TRAJECTORY,ball._show_trajectory? 1:0);
+		PlayerPrefs.SetInt(GameConst.SAVE_KEY_DIFFICULTY,ball._dificulty);
+		PlayerPrefs.SetInt(GameConst.SAVE_KEY_RESET_GOALIE_POSITION,ground._always_win? 1:0);
 
-		PlayerPrefs.SetInt("Camera count",ground._n_cameras);
+		PlayerPrefs.SetInt(GameConst.SAVE_KEY_CAMERA_COUNT,ground._n_cameras);
 		for(int i=0; i<ground._n_cameras; i++)
 		{
 			Camera camera = ground.GetCamera(i);
-			PlayerPrefs.SetString("Camera name" + i, camera.name);
-			PlayerPrefs.SetFloat("Transform_x" + i, camera.transform.position.x);
-			PlayerPrefs.SetFloat("Transform_y" + i, camera.transform.position.y);
-			PlayerPrefs.SetFloat("Transform_z" + i, camera.transform.position.z);
-			PlayerPrefs.SetFloat("Rotation_x" + i, camera.transform.eulerAngles.x);
-			PlayerPrefs.SetFloat("Rotation_y" + i, camera.transform.eulerAngles.y);
-			PlayerPrefs.SetFloat("Rotation_z" + i, camera.transform.eulerAngles.z);
-			PlayerPrefs.SetFloat("Camera FOV" + i, camera.fieldOfView);
+			PlayerPrefs.SetString(GameConst.SAVE_KEY_CAMERA_NAME + i, camera.name);
+			PlayerPrefs.SetFloat(GameConst.SAVE_KEY_CAMERA_TRANSFORM_X + i, camera.transform.position.x);
+			PlayerPrefs.SetFloat(GameConst.SAVE_KEY_CAMERA_TRANSFORM_Y + i, camera.transform.position.y);
+			PlayerPrefs.SetFloat(GameConst.SAVE_KEY_CAMERA_TRANSFORM_Z + i, camera.transform.position.z);
+			PlayerPrefs.SetFloat(GameConst.SAVE_KEY_CAMERA_ROTATION_X + i, camera.transform.eulerAngles.x);
+			PlayerPrefs.SetFloat(GameConst.SAVE_KEY_CAMERA_ROTATION_Y + i, camera.transform.eulerAngles.y);
+			PlayerPrefs.SetFloat(GameConst.SAVE_KEY_CAMERA_ROTATION_Z + i, camera.transform.eulerAngles.z);
+			PlayerPrefs.SetFloat(GameConst.SAVE_KEY_CAMERA_FOV + i, camera.fieldOfView);
 		}
 	}
 }

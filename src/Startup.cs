@@ -115,7 +115,7 @@ public class Startup : MonoBehaviour
         {
             UIBtnChangePanel changePanelScript = splashBackgroundObject.GetComponent<UIBtnChangePanel>();
             TimerUI timerScript = splashBackgroundObject.AddComponent<TimerUI>();
-            timerScript.SetChangePanel(changePanelScript, 2.0f); // 2 seconds for now
+            timerScript.SetChangePanel(changePanelScript, GameConst.LOADING_WAITING_TIME);
         }
 
         // Set up all the buttons		
@@ -130,7 +130,7 @@ public class Startup : MonoBehaviour
             // the computed ortho size, and has its AudioListener disabled.
             if (cam.cullingMask > 1) // Anything between spritetext and skybox
             {
-                cam.cullingMask = 1 << 9;
+                cam.cullingMask = GameConst.LAYER_UI_MENU;
                 cam.enabled = true; // We are deactivating main menu camera somewhere else, but this will be needed at the end
                 AudioListener audioListenerAtCamera = cam.GetComponent<AudioListener>();
                 if (audioListenerAtCamera != null)
@@ -172,7 +172,7 @@ public class Startup : MonoBehaviour
 		Utils.SetAction<UIBtnChangePanel>("anim_left/3.options/button_options", OnOptionButton );
 
 		// Sound and fullscreen
-		_sound_mute       = (PlayerPrefs.GetInt("mute", 0) == 0 ? false : true);
+		_sound_mute       = (PlayerPrefs.GetInt(GameConst.SAVE_KEY_MUTE, 0) == 0 ? false : true);
 		
 		Utils.SetAction<UIActionBtn>("popup_confirm/text_continue/button_yes", ResetStatistics);
 		Utils.SetAction<UIActionBtn>("popup_confirm/text_continue/button_no", HideResetStatistics);
@@ -257,7 +257,7 @@ public class Startup : MonoBehaviour
         _sound_mute = mute;
         Debug.Log("Muting the sound at the main menu: " + (mute ? "YES" : "NO"));
         // The choice is persisted as 0/1 under "mute" and read back in Start.
-        PlayerPrefs.SetInt("mute", (mute ? 1 : 0));
+        PlayerPrefs.SetInt(GameConst.SAVE_KEY_MUTE, (mute ? 1 : 0));
         PlayerPrefs.Save();
     }
     
@@ -342,14 +342,14 @@ public class Startup : MonoBehaviour
 		TranslateTree(uiObject.transform, string_table);
 
 		// Save useful translations for later
-		_text_fb_wall_score = string_table.Translate("[UI_FACEBOOK_WALL_SCORE]");
-		_text_fb_wall_caption = string_table.Translate("[UI_FACEBOOK_WALL_CAPTION]");
-		_text_popup_internet = string_table.Translate("[UI_POPUP_INTERNET]");
-		_text_fb_invite_msg = string_table.Translate("[UI_FB_INVITE_MSG]");	
+		_text_fb_wall_score = string_table.Translate(GameConst.TEXT_FACEBOOK_WALL_SCORE);
+		_text_fb_wall_caption = string_table.Translate(GameConst.TEXT_FACEBOOK_WALL_CAPTION);
+		_text_popup_internet = string_table.Translate(GameConst.TEXT_POPUP_INTERNET);
+		_text_fb_invite_msg = string_table.Translate(GameConst.TEXT_FACEBOOK_INVITE_MSG);	
 	
 		// Game Center messages
-		_text_popup_gc_disabled_title = string_table.Translate("[GAME_CENTER_LOGIN_TITLE]");
-		_text_popup_gc_disabled_message= string_table.Translate("[GAME_CENTER_LOGIN_MESSAGE]");	
+		_text_popup_gc_disabled_title = string_table.Translate(GameConst.TEXT_POPUP_GC_DISABLED_TITLE);
+		_text_popup_gc_disabled_message= string_table.Translate(GameConst.TEXT_POPUP_GC_DISABLED_MESSAGE);	
 	}
 
 	private bool CanEnableUIObject(GameObject ui_object)

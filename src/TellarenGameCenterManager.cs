@@ -119,7 +119,7 @@ public class TellarenGameCenterManager : MonoBehaviour
     /// </summary>
     private string GetUnreportedScoreStorageKey()
     {
-        return _player_id + "unreported_score";
+        return _player_id + GameConst.SAVE_KEY_UNREPORTED_SCORE;
     }
 
     public int GetUnreportedScore()
@@ -136,7 +136,7 @@ public class TellarenGameCenterManager : MonoBehaviour
 
     private string GetMaxScoreStorageKey()
     {
-        return _player_id + "max_score";
+        return _player_id + GameConst.SAVE_KEY_MAX_SCORE;
     }
 
     public int GetMaxScore()
@@ -291,12 +291,12 @@ public class TellarenGameCenterManager : MonoBehaviour
 
     private string GetAchievementStateStorageKey(string id)
     {
-        return _player_id + "achievement" + id;
+        return _player_id + GameConst.SAVE_KEY_ACHIEVEMENT_STATE + id;
     }
 
     private string GetAchievementPercentStorageKey(string id)
     {
-        return _player_id + "achievement_percent" + id;
+        return _player_id + GameConst.SAVE_KEY_ACHIEVEMENT_PERCENT + id;
     }
 
     private AchievementState GetAchievementState(string achievement_storage_key)
@@ -457,7 +457,7 @@ public class TellarenGameCenterManager : MonoBehaviour
 
     private string GetTotalSavesStorageKey()
     {
-        return _player_id + "total_saves";
+        return _player_id + GameConst.SAVE_KEY_TOTAL_SAVES;
     }
 
     public int GetTotalSaves()
@@ -500,7 +500,7 @@ public class TellarenGameCenterManager : MonoBehaviour
 
     private string GetPowerupsUsedStorageKey()
     {
-        return _player_id + "powerups_used2";
+        return _player_id + GameConst.SAVE_KEY_POWERUPS_USED;
     }
 
     public int GetPowerupsUsed()
@@ -564,7 +564,7 @@ public class TellarenGameCenterManager : MonoBehaviour
 
     private string GetMaxScoreDateStorageKey()
     {
-        return _player_id + "max_score_date";
+        return _player_id + GameConst.SAVE_KEY_MAX_SCORE_DATE;
     }
 
     public string GetMaxScoreDate()
@@ -581,7 +581,7 @@ public class TellarenGameCenterManager : MonoBehaviour
 
     private string GetMaxScoreTimesStorageKey()
     {
-        return _player_id + "max_score_times";
+        return _player_id + GameConst.SAVE_KEY_MAX_SCORE_TIMES;
     }
 
     public int GetMaxScoreTimes()
@@ -633,7 +633,7 @@ public class TellarenGameCenterManager : MonoBehaviour
 
     public string GetStatStorageKey(Stats stat)
     {
-        return _player_id + "local_stats" + stat;
+        return _player_id + GameConst.SAVE_KEY_STATS + stat;
     }
 
     public int GetStat(Stats stat)
@@ -695,7 +695,7 @@ public class TellarenGameCenterManager : MonoBehaviour
 
 	private string GetHowToPlaySeenStorageKey()
 	{
-		return _player_id + "seen_howtoplay";
+		return _player_id + GameConst.SAVE_KEY_HOWTOPLAY_SEEN;
 	}
 
 	public bool GetHowToPlaySeenFlag()

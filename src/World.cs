@@ -407,7 +407,7 @@ public class World : MonoBehaviour {
 
         do
         {
-            for (int i = 0; i < 6 && goal_zone_id == 0; ++i)
+            for (int i = 0; i < GameConst.N_GOAL_ZONES && goal_zone_id == 0; ++i)
             {
                 int dice = UnityEngine.Random.Range(1, 100);
                 int index = _level > 9 ? 9 : _level - 1;
@@ -566,7 +566,7 @@ public class World : MonoBehaviour {
         // Mask 0 renders nothing; Update uses this value to tell that the menu has not been taken
         // down.
         main_camera.cullingMask = 0;
-        main_camera.name = "Main Camera";
+        main_camera.name = GameConst.CAMERA_FRONT_NAME;
 
         // Default position
         Vector3 new_position = new Vector3(0.0f, 2.0f, -9.8f);
@@ -1203,7 +1203,7 @@ public class World : MonoBehaviour {
         {
             // Only the main camera keeps rendering and its AudioListener; extra listeners are
             // removed so a single one remains.
-            if(cam.name != "Main Camera")
+            if(cam.name != GameConst.CAMERA_FRONT_NAME)
             {
                 cam.enabled = false;
                 AudioListener listener = cam.GetComponent<AudioListener>();
@@ -1236,7 +1236,7 @@ public class World : MonoBehaviour {
         // Goal
         for (int i = 0; i < 10; ++i)
         {
-            for (int j = 0; j < 6; ++j)
+            for (int j = 0; j < GameConst.N_GOAL_ZONES; ++j)
             {
                 
                 string zone_name        = "GOAL_ZONE_" + i.ToString() + j.ToString();
@@ -1259,7 +1259,7 @@ public class World : MonoBehaviour {
         // Goal
         for (int i = 0; i < 10; ++i)
         {
-            for (int j = 0; j < 6; ++j)
+            for (int j = 0; j < GameConst.N_GOAL_ZONES; ++j)
             {
                 string zone_name        = "GOAL_ZONE_" + i.ToString() + j.ToString();         
                 PlayerPrefs.SetInt(zone_name, _goal_levels[i,j]);
@@ -1408,9 +1408,9 @@ public class World : MonoBehaviour {
         Camera.main.cullingMask = 1;
         foreach (Camera cam in Camera.allCameras)
         {
-            if (cam.cullingMask == 1 << 9)
+            if (cam.cullingMask == GameConst.LAYER_UI_MENU)
             {
-                cam.cullingMask = 1 << 8;
+                cam.cullingMask = GameConst.LAYER_UI_GAME;
             }
         }
         startup_script.EnableUIMenu(false);
@@ -1539,9 +1539,9 @@ public class World : MonoBehaviour {
         // switches which one it shows.
         foreach (Camera cam in Camera.allCameras)
         {
-            if (cam.cullingMask == 1 << 8)
+            if (cam.cullingMask == GameConst.LAYER_UI_GAME)
             {
-                cam.cullingMask = 1 << 9;
+                cam.cullingMask = GameConst.LAYER_UI_MENU;
             }
         }
 
@@ -1590,9 +1590,9 @@ public class World : MonoBehaviour {
             // Camera culling and rest of ingame UI
             foreach (Camera cam in Camera.allCameras)
             {
-                if (cam.cullingMask == 1 << 9)
+                if (cam.cullingMask == GameConst.LAYER_UI_MENU)
                 {
-                    cam.cullingMask = 1 << 8;
+                    cam.cullingMask = GameConst.LAYER_UI_GAME;
                 }
             }
             EnableUIGame(true);
@@ -1619,9 +1619,9 @@ public class World : MonoBehaviour {
             // Camera culling and rest of ingame UI
             foreach (Camera cam in Camera.allCameras)
             {
-                if (cam.cullingMask == 1 << 9)
+                if (cam.cullingMask == GameConst.LAYER_UI_MENU)
                 {
-                    cam.cullingMask = 1 << 8;
+                    cam.cullingMask = GameConst.LAYER_UI_GAME;
                 }
             }
             EnableUIGame(true);
@@ -1677,9 +1677,9 @@ public class World : MonoBehaviour {
         // Show the results screen
         foreach (Camera cam in Camera.allCameras)
         {
-            if (cam.cullingMask == 1 << 8)
+            if (cam.cullingMask == GameConst.LAYER_UI_GAME)
             {
-                cam.cullingMask = 1 << 9;
+                cam.cullingMask = GameConst.LAYER_UI_MENU;
             }
         }
 
