@@ -114,11 +114,11 @@ public class ArcadeMode : MonoBehaviour
 
     private void PowerupsSetup()
     {
-        Startup s_input_startup = Camera.main.GetComponent<Startup>();
+        Startup startup = Camera.main.GetComponent<Startup>();
 
         _audio_powerups = gameObject.AddComponent<AudioSource>();
         // Power-up sounds follow the music mute setting.
-        _audio_powerups.mute = s_input_startup.IsMusicMuted();
+        _audio_powerups.mute = startup.IsMusicMuted();
         if (_audio_powerups)
         {
             _audio_powerups.playOnAwake = false;
@@ -352,9 +352,9 @@ public class ArcadeMode : MonoBehaviour
                     if (MustLevelUp())
                     {
                         _world.IncreaseLevel();
-                        int sh = _world.GetLevel();
-                        if (sh > _highest_multiplier)
-                            _highest_multiplier = sh;
+                        int level = _world.GetLevel();
+                        if (level > _highest_multiplier)
+                            _highest_multiplier = level;
                     }
                     break;
                 }
@@ -503,12 +503,12 @@ public class ArcadeMode : MonoBehaviour
     {
     }
 
-    private void SetPowerup(AMPowerups _powerup)
+    private void SetPowerup(AMPowerups powerup)
     {
-        TellarenGameCenterManager.GetInstance().RecordPowerup(_powerup);
+        TellarenGameCenterManager.GetInstance().RecordPowerup(powerup);
 
         _num_powerups_used++;
-        switch (_powerup)
+        switch (powerup)
         {
             case ArcadeMode.AMPowerups.POWERUP_GOAL_SENSE:
                 ActivatePowerup(ArcadeMode.AMPowerups.POWERUP_GOAL_SENSE);
@@ -578,15 +578,15 @@ public class ArcadeMode : MonoBehaviour
 
     private string GetPowerupAnim(bool reset)
     {
-        string test = string.Empty;
+        string anim_name = string.Empty;
 
         if (reset || _world._result == World.ShootResult.SR_GOAL)
         {
             switch (_current_pu_phase)
             {
-                case 0: test = string.Empty; break;
-                case 1: test = "powerup_die2"; break;
-                case 2: test = "powerup_die3"; break;
+                case 0: anim_name = string.Empty; break;
+                case 1: anim_name = "powerup_die2"; break;
+                case 2: anim_name = "powerup_die3"; break;
                 default:
                     {
                         break;
@@ -597,9 +597,9 @@ public class ArcadeMode : MonoBehaviour
         {
             switch (_current_pu_phase)
             {
-                case 0: test = "powerup_grow1"; break;
-                case 1: test = "powerup_grow2"; break;
-                case 2: test = "powerup_grow3"; break;
+                case 0: anim_name = "powerup_grow1"; break;
+                case 1: anim_name = "powerup_grow2"; break;
+                case 2: anim_name = "powerup_grow3"; break;
                 default:
                     {
                         break;
@@ -607,7 +607,7 @@ public class ArcadeMode : MonoBehaviour
             }
         }
 
-        return test;
+        return anim_name;
     }
 
     public void PowerupReady()

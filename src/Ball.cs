@@ -222,7 +222,7 @@ public class Ball : MonoBehaviour
         GameObject other = collision.collider.gameObject;
 
         // The keeper's colliders sit on his bones, so the root tells that it is him.
-        if (Utils.GetParent(other).name == "Goalkeeper")
+        if (Utils.GetRoot(other).name == "Goalkeeper")
         {
             _touched = true;
             _audio_hit.Play();

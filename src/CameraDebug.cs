@@ -170,22 +170,22 @@ public class CameraDebug : MonoBehaviour
 			Camera cam 	= _ground.GetCurrentCamera();
 			_temp_camera = (Camera)Instantiate(cam);
 			World world = _temp_camera.GetComponent<World>();
-			CameraDebug _tempdebug = _temp_camera.GetComponent<CameraDebug>();
-			AudioListener temp = _temp_camera.GetComponent<AudioListener>();
+			CameraDebug temp_debug = _temp_camera.GetComponent<CameraDebug>();
+			AudioListener listener = _temp_camera.GetComponent<AudioListener>();
 			
 			if(world)
 			{
 				Destroy(world);
 			}
 			
-			if(_tempdebug)
+			if(temp_debug)
 			{			
-				Destroy(_tempdebug);		
+				Destroy(temp_debug);		
 			}
 			
-			if(temp)
+			if(listener)
 			{			
-				Destroy(temp);		
+				Destroy(listener);		
 			}
 			
 			_temp_camera.name 			= GameConst.TEMP_CAMERA_NAME;

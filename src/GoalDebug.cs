@@ -8,10 +8,10 @@ public class GoalDebug : MonoBehaviour
 	
 	void Start() 
 	{		
-		GameObject goal	= GameObject.Find("Goalkeeper");
+		GameObject goalkeeper = GameObject.Find("Goalkeeper");
 		GameObject stadium = GameObject.Find("Stadium");
 		_menu	= Camera.main.GetComponent<MenuDebug>();
-		_gk		= goal.GetComponent<Goalkeeper>();
+		_gk		= goalkeeper.GetComponent<Goalkeeper>();
 		_ground	= stadium.GetComponent<Ground>();
 	}
 	

@@ -219,29 +219,29 @@ public class Goalkeeper : MonoBehaviour
 
 		PhysicMaterial phy = Resources.Load("Standard Assets/Physic Materials/Wood") as PhysicMaterial;
 
-		GameObject go = GameObject.Find("spine1");
+		GameObject spine = GameObject.Find("spine1");
 		// The sizes are authored in centimetres and scaled by 0.01 to metres. For example, the
 		// spine box 35x140x60 becomes 0.35x1.4x0.6.
 		float dim_scale = 0.01f;
-		if (go)
+		if (spine)
 		{
-			BoxCollider cube_collider = go.AddComponent<BoxCollider>();
+			BoxCollider cube_collider = spine.AddComponent<BoxCollider>();
 			cube_collider.material = phy;
 			cube_collider.center = new Vector3(0, 40, 0) * dim_scale;
 			cube_collider.size = new Vector3(35, 140, 60) * dim_scale;
 			_collider_list[0] = cube_collider;
 		}
 
-        GameObject go_2 = GameObject.Find("leftKnee");
-        GameObject go_3 = GameObject.Find("rightKnee");
-        if (go_2 && go_3)
+        GameObject left_knee = GameObject.Find("leftKnee");
+        GameObject right_knee = GameObject.Find("rightKnee");
+        if (left_knee && right_knee)
 		{
-			BoxCollider cube_collider = go_2.AddComponent<BoxCollider>();
+			BoxCollider cube_collider = left_knee.AddComponent<BoxCollider>();
 			cube_collider.material = phy;
 			cube_collider.center = new Vector3(-25.0f, 0, 0) * dim_scale;
 			cube_collider.size = new Vector3(60.0f, 60f, 60) * dim_scale;
 
-			BoxCollider cube_collider2 = go_3.AddComponent<BoxCollider>();
+			BoxCollider cube_collider2 = right_knee.AddComponent<BoxCollider>();
 			cube_collider2.material = phy;
 			cube_collider2.center = new Vector3(-25.0f, 0, 0) * dim_scale;
 			cube_collider2.size = new Vector3(60.0f, 60f, 60) * dim_scale;
@@ -250,16 +250,16 @@ public class Goalkeeper : MonoBehaviour
 			_collider_list[2] = cube_collider2;
 		}
 
-        GameObject go_4 = GameObject.Find("leftElbow");
-        GameObject go_5 = GameObject.Find("rightElbow");
-        if (go_4 && go_5)
+        GameObject left_elbow = GameObject.Find("leftElbow");
+        GameObject right_elbow = GameObject.Find("rightElbow");
+        if (left_elbow && right_elbow)
 		{
-			BoxCollider cube_collider = go_4.AddComponent<BoxCollider>();
+			BoxCollider cube_collider = left_elbow.AddComponent<BoxCollider>();
 			cube_collider.material = phy;
 			cube_collider.center = new Vector3(0, 0, 0) * dim_scale;
 			cube_collider.size = new Vector3(60.0f, 100f, 60) * dim_scale;
 
-			BoxCollider cube_collider2 = go_5.AddComponent<BoxCollider>();
+			BoxCollider cube_collider2 = right_elbow.AddComponent<BoxCollider>();
 			cube_collider2.material = phy;
 			cube_collider2.center = new Vector3(0, 0, 0) * dim_scale;
 			cube_collider2.size = new Vector3(60.0f, 100f, 60) * dim_scale;
@@ -272,18 +272,18 @@ public class Goalkeeper : MonoBehaviour
 	public void EnableCollisions(bool enable)
 	{
 		// Set colliders at animation start.
-		GameObject go = GameObject.Find("spine1");
-		GameObject go_2 = GameObject.Find("leftKnee");
-		GameObject go_3 = GameObject.Find("rightKnee");
-		GameObject go_4 = GameObject.Find("leftElbow");
-		GameObject go_5 = GameObject.Find("rightElbow");
+		GameObject spine = GameObject.Find("spine1");
+		GameObject left_knee = GameObject.Find("leftKnee");
+		GameObject right_knee = GameObject.Find("rightKnee");
+		GameObject left_elbow = GameObject.Find("leftElbow");
+		GameObject right_elbow = GameObject.Find("rightElbow");
 
 		// Each bone must already hold a Collider from CreateCollisions before this runs.
-		if (go) { go.GetComponent<Collider>().enabled = enable; }
-		if (go_2) { go_2.GetComponent<Collider>().enabled = enable; }
-		if (go_3) { go_3.GetComponent<Collider>().enabled = enable; }
-		if (go_4) { go_4.GetComponent<Collider>().enabled = enable; }
-		if (go_5) { go_5.GetComponent<Collider>().enabled = enable; }
+		if (spine) { spine.GetComponent<Collider>().enabled = enable; }
+		if (left_knee) { left_knee.GetComponent<Collider>().enabled = enable; }
+		if (right_knee) { right_knee.GetComponent<Collider>().enabled = enable; }
+		if (left_elbow) { left_elbow.GetComponent<Collider>().enabled = enable; }
+		if (right_elbow) { right_elbow.GetComponent<Collider>().enabled = enable; }
 	}
 
 	/// <summary>
@@ -1244,15 +1244,15 @@ public class Goalkeeper : MonoBehaviour
 	{
 		GUIStyle back_style = new GUIStyle();
 		GUIStyle thumb_style = new GUIStyle();
-		Texture2D new_add = Resources.Load("Textures/control_bar") as Texture2D;
-		Texture2D new_add_2 = Resources.Load("Textures/control_slider") as Texture2D;
+		Texture2D control_bar = Resources.Load("Textures/control_bar") as Texture2D;
+		Texture2D control_slider = Resources.Load("Textures/control_slider") as Texture2D;
 
-		Rect slider_rect = new Rect((Screen.width * 0.5f) - (new_add.width * 0.5f), 500, 512, 128);
+		Rect slider_rect = new Rect((Screen.width * 0.5f) - (control_bar.width * 0.5f), 500, 512, 128);
 
-		back_style.normal.background = new_add;
-		thumb_style.active.background = new_add_2;
-		thumb_style.normal.background = new_add_2;
-		thumb_style.hover.background = new_add_2;
+		back_style.normal.background = control_bar;
+		thumb_style.active.background = control_slider;
+		thumb_style.normal.background = control_slider;
+		thumb_style.hover.background = control_slider;
 		thumb_style.padding.top = 0;
 		thumb_style.padding.left = 0;
 		thumb_style.padding.bottom = 128;
@@ -1279,8 +1279,8 @@ public class Goalkeeper : MonoBehaviour
 	{
 		// Only the first camera listed is checked. Forward z above 0 means it looks down +z,
 		// behind the keeper.
-		Camera CamC = Camera.allCameras[0];
-		return (CamC && (CamC.transform.forward.z > 0));
+		Camera first_camera = Camera.allCameras[0];
+		return (first_camera && (first_camera.transform.forward.z > 0));
 	}
 
 	// Breaks player's input if goalkeeper is diving or catching.

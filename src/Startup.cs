@@ -187,9 +187,9 @@ public class Startup : MonoBehaviour
 
 		// This must come after _sound_mute is read from prefs, so the toggle's visual state
 		// matches the saved setting before MuteMusic applies it.
-		UIStateToggleBtn UIStTogBtnMuteScript = Utils.SetAction<UIStateToggleBtn>("optionsPanel/anim_left/1.Sound/button_sound", OnMuteButton );
+		UIStateToggleBtn muteToggleScript = Utils.SetAction<UIStateToggleBtn>("optionsPanel/anim_left/1.Sound/button_sound", OnMuteButton );
 		if (_sound_mute)
-			UIStTogBtnMuteScript.ToggleState();
+			muteToggleScript.ToggleState();
 		// This runs before SetupMusic, so only the click sound is muted here; PlayMusic later
 		// applies _sound_mute to the new AudioSource.
 		MuteMusic (_sound_mute);
@@ -273,13 +273,13 @@ public class Startup : MonoBehaviour
     // Print menu if it turned off
     private void OnOptionButton()
     {
-        UIStateToggleBtn UIStTogBtnMuteScript = Utils.GetComponent<UIStateToggleBtn>("optionsPanel/anim_left/1.Sound/button_sound");
+        UIStateToggleBtn muteToggleScript = Utils.GetComponent<UIStateToggleBtn>("optionsPanel/anim_left/1.Sound/button_sound");
         // This re-syncs the toggle when its StateNum (0 = unmuted, 1 = muted) disagrees with
         // _sound_mute.
-        bool bNeedToReEdit = (_sound_mute && UIStTogBtnMuteScript.StateNum == 0) || (!_sound_mute && UIStTogBtnMuteScript.StateNum == 1);
+        bool bNeedToReEdit = (_sound_mute && muteToggleScript.StateNum == 0) || (!_sound_mute && muteToggleScript.StateNum == 1);
         
         if (bNeedToReEdit)
-            UIStTogBtnMuteScript.ToggleState();
+            muteToggleScript.ToggleState();
     }
 
     void Update()
@@ -498,10 +498,10 @@ public class Startup : MonoBehaviour
 		// "UI", which Transform.Find can reach even while inactive.
 		popup_reset_stats = GameObject.Find("popup_confirm");
 
-        GameObject UI_Menu = GameObject.Find("UI");
-        if (UI_Menu != null)
+        GameObject uiObject = GameObject.Find("UI");
+        if (uiObject != null)
         {
-            Transform aTransform = UI_Menu.transform.Find("popup_confirm");
+            Transform aTransform = uiObject.transform.Find("popup_confirm");
             if (aTransform != null)
             {
                 popup_reset_stats = aTransform.gameObject;

@@ -191,7 +191,7 @@ public class TrajectorySimulation : MonoBehaviour {
 		bool isValidHit = hit.collider.name != "Football";
 
 		if( isValidHit ) {
-			GameObject go = Utils.GetParent(hit.collider.gameObject);
+			GameObject go = Utils.GetRoot(hit.collider.gameObject);
 			if( go  ){
 				isValidHit = go.name != "Goalkeeper";
 			}

@@ -3,10 +3,9 @@ using UnityEngine;
 
 public static class Utils
 {
-	public static GameObject GetParent( GameObject p ){
+	public static GameObject GetRoot( GameObject p ){
 		GameObject r = p;
-		// This returns the root of the hierarchy, not the direct parent. An object with no parent
-		// returns itself.
+		// An object with no parent returns itself.
 		while( r.transform.parent != null ){
 			r = r.transform.parent.gameObject;
 		}

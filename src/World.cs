@@ -950,7 +950,7 @@ public class World : MonoBehaviour {
             {
                 HideOverlays();
                 ShowMultiplier();
-                UpdateImultiplierIndicator();
+                UpdateMultiplierIndicator();
                 _multiplier_active = false;
             }
         }
@@ -1149,13 +1149,13 @@ public class World : MonoBehaviour {
     {
         return _level;
     }
-    private void UpdateImultiplierIndicator()
+    private void UpdateMultiplierIndicator()
     {
         Debug.Log("Updating the multiplier indicator");
         if(MultiplierIndicator)
         {
-            SpriteText scale        = MultiplierIndicator.GetComponent<SpriteText>();
-            scale.Text              = "x" + _level.ToString();
+            SpriteText indicator_text = MultiplierIndicator.GetComponent<SpriteText>();
+            indicator_text.Text     = "x" + _level.ToString();
             // The indicator is hidden at x1 and only pulses when it is visible and has an
             // Animation component.
             MultiplierIndicator.GetComponent<Renderer>().enabled = _level > 1;
@@ -1192,7 +1192,7 @@ public class World : MonoBehaviour {
     {
         _level              = 1;
         _result             = ShootResult.SR_NONE;
-        UpdateImultiplierIndicator();
+        UpdateMultiplierIndicator();
     }
 
     private void LinkObjects()
@@ -1312,14 +1312,14 @@ public class World : MonoBehaviour {
     private void LoadSoundClips()
     {
         Startup startup_script = Camera.main.GetComponent<Startup>();
-        bool MUTE_SOUNDS = startup_script.IsMusicMuted();
+        bool mute_sounds = startup_script.IsMusicMuted();
 
         // Audio management
         _audio_crowd        = base.gameObject.AddComponent<AudioSource>();
         _audio_crowd_events = base.gameObject.AddComponent<AudioSource>();
         _audio_overlays     = base.gameObject.AddComponent<AudioSource>();
         // Sources start muted or not according to the music setting in Startup.
-        _audio_crowd.mute = _audio_crowd_events.mute = _audio_overlays.mute = MUTE_SOUNDS;
+        _audio_crowd.mute = _audio_crowd_events.mute = _audio_overlays.mute = mute_sounds;
 
         _audio_clips[(int)WorldAudioClips.WAC_CROWD_LOOP]       = (AudioClip)Resources.Load("audio/crowd_loop");
         _audio_clips[(int)WorldAudioClips.WAC_MISS1]            = (AudioClip)Resources.Load("audio/miss1");
@@ -1697,8 +1697,8 @@ public class World : MonoBehaviour {
     }
     private void DestroyLights()
     {
-        GameObject path = GameObject.Find("Main light");
-        Destroy(path);
+        GameObject light = GameObject.Find("Main light");
+        Destroy(light);
     }
     private void DestroyObjects()
     {

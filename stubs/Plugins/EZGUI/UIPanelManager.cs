@@ -72,7 +72,7 @@ public class UIPanelManager : MonoBehaviour
 
     private GameObject FindPanel(string panelName)
     {
-        GameObject root = Utils.GetParent(gameObject);
+        GameObject root = Utils.GetRoot(gameObject);
         return FindByName(root.transform, panelName);
     }
 
