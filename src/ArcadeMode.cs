@@ -145,8 +145,7 @@ public class ArcadeMode : MonoBehaviour
         {
             for (int j = 0; j < 3; j++)
             {
-                string o = j + 1 + ".powerup/";
-                string upp = o + _UIPPName_Table[i];
+                string upp = j + 1 + ".powerup/" + _UIPPName_Table[i];
                 _powerup_overlays[j, i] = GameObject.Find(upp);
                 // Every one of the 3x4 overlay objects has to exist with a Renderer, otherwise
                 // Find returns null and this line throws.

@@ -40,7 +40,7 @@ public class BallDebug : MonoBehaviour
 			debug.width -= 300;
 			// The slider returns a float that is cut to an int, so difficulty runs in whole steps
 			// from 1 to 6.
-			_ball._dificulty = (int) GUI.HorizontalSlider(debug, (int)_ball._dificulty, 1, 6);
+			_ball._dificulty = (int) GUI.HorizontalSlider(debug, _ball._dificulty, 1, 6);
 			_ball.UpdateDifficulty();	
 			// GoalDebug starts its rows at this position, so it depends on this panel running
 			// first.

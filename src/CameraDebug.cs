@@ -168,7 +168,7 @@ public class CameraDebug : MonoBehaviour
 		if(_temp_camera == null)
 		{
 			Camera cam 	= _ground.GetCurrentCamera();
-			_temp_camera = (Camera)Instantiate(cam);
+			_temp_camera = Instantiate(cam);
 			World world = _temp_camera.GetComponent<World>();
 			CameraDebug temp_debug = _temp_camera.GetComponent<CameraDebug>();
 			AudioListener listener = _temp_camera.GetComponent<AudioListener>();

@@ -97,9 +97,8 @@ public class Goalkeeper : MonoBehaviour
 		Vector3 GK_Position = new Vector3(0,0,1.5f);
 		transform.position = GK_Position;
 
-		int n_cubes = 0;
 		// Android didn't works in PC with 500 objects.
-		n_cubes = N_DEBUG_CUBES_IOS;
+		int n_cubes = N_DEBUG_CUBES_IOS;
 
 		// Create collision objects and rigidbodies and colliders.
 		CreateCollisions();
@@ -563,11 +562,7 @@ public class Goalkeeper : MonoBehaviour
 	// Use this only for mobile builds for now.
 	bool ReleaseInput()
 	{
-		bool release_input = false;
-
-		release_input = (Input.touchCount > 0) && (Input.GetTouch(0).phase == TouchPhase.Ended);
-
-		return release_input;
+		return (Input.touchCount > 0) && (Input.GetTouch(0).phase == TouchPhase.Ended);
 	}
 
 	bool UpdateInputMouse()
@@ -1309,9 +1304,8 @@ public class Goalkeeper : MonoBehaviour
 	// Cubes seems to stop on screen.
 	void ShowCollisions()
 	{
-		int n_cubes = 0;
 		// Android didn't works in PC with 500 objects.
-		n_cubes = N_DEBUG_CUBES_IOS;
+		int n_cubes = N_DEBUG_CUBES_IOS;
 
 		if (_amimation_show_collisions)
 		{

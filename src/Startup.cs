@@ -138,7 +138,7 @@ public class Startup : MonoBehaviour
                     audioListenerAtCamera.enabled = false;
                 }
 
-                float aspect_ratio = (float)Screen.width / (float)Screen.height;
+                float aspect_ratio = (float)Screen.width / Screen.height;
                 // This is an exact float comparison, so only a screen whose width/height rounds to
                 // exactly 1.5 (for example 960x640) takes the fixed size of 32. Any other ratio
                 // goes through the clamped interpolation below.

@@ -150,7 +150,7 @@ public class World : MonoBehaviour {
         bool recreate = GameObject.Find("Goalkeeper") != null;
         // Width over height below 1.44 counts as the tablet layout: 4:3 gives 1.33 and passes,
         // 16:9 gives 1.78 and does not.
-        _is_iPad = ((float)(Screen.width)/(float)(Screen.height)) < 1.44f;
+        _is_iPad = ((float)Screen.width / Screen.height) < 1.44f;
 
         if (!recreate)
         {
@@ -570,8 +570,7 @@ public class World : MonoBehaviour {
 
         // Default position
         Vector3 new_position = new Vector3(0.0f, 2.0f, -9.8f);
-        // The x rotation reuses the TIME_OUT value, so changing TIME_OUT also tilts the camera.
-        Vector3 new_rotation = new Vector3(TIME_OUT, 0.0f, 0.0f);
+        Vector3 new_rotation = new Vector3(2.5f, 0.0f, 0.0f);
         main_camera.transform.position = new_position;
         main_camera.fieldOfView = _is_iPad ? 38 : 32;
         main_camera.transform.eulerAngles = new_rotation;
