@@ -1728,7 +1728,7 @@ public class World : MonoBehaviour {
         // below still runs.
         Destroy(this);
 
-        // Goal markers are named "go0" to "go5", matching the 6 goal columns.
+        // The keeper's six zone lines are named "go0" to "go5" (Goalkeeper.CalculateZoneLines).
         for (int i = 0; i < 6; ++i)
         {
             string name = "go" + i.ToString();
