@@ -774,7 +774,6 @@ public class ArcadeMode : MonoBehaviour
         {
             SetBigGoalie(false);
             _update_scale = true;
-            _active_powerups[(int)AMPowerups.POWERUP_BIG_GOALIE-1] = false;
             ResetUIPowerup(1);
         }
     }

@@ -148,14 +148,12 @@ public class CameraDebug : MonoBehaviour
 	void DeleteCamera()
 	{
 		int camera = _ground.DeleteCurrentCamera();
-		Destroy(_temp_camera);				
 		ChangeCamera(camera);
 	}
 	
 	void SaveCamera()
 	{		
 		int camera = _ground.AddCamera(_temp_camera);
-		Destroy(_temp_camera);				
 		ChangeCamera(camera);		
 	}
 

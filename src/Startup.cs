@@ -207,7 +207,6 @@ public class Startup : MonoBehaviour
 		panelMain       = GameObject.Find("mainPanel");
 		panelResults    = GameObject.Find("resultsPanel");
 		panelStatistics = GameObject.Find("statisticsPanel");
-		network = Application.internetReachability;
 		ShowPopupConnect(false);
 		ShowPopupConfirm(false);
 		ShowPopupFacebook(false);
